@@ -100,7 +100,7 @@ public class CameraSmoothLookAt : MonoBehaviour
 		}
 		
 		//we only want this when the game is running
-		if(Control.instance.gameState != Control.GameState.Running)
+		if(Control.instance.gameState != GameState.Playing)
 		{
 			return;
 		}

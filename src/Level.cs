@@ -1,0 +1,125 @@
+using UnityEngine;
+using System.Collections.Generic;
+using I2.Loc;
+
+/// <summary>
+/// One level, on its root object ("001", "002", ...). Three objectives: reach the goal, collect
+/// every coin, and win in at most movesForBestScore moves. Met objectives are saved.
+/// </summary>
+public class Level : MonoBehaviour
+{
+	private static readonly string[] objectiveKeys = { "Objective_Goal", "Objective_Coins", "Objective_Moves" };
+
+	public Transform playerStart;
+	public Transform goalTile;
+	public List<UnitMoveDirection> solution = new List<UnitMoveDirection>();
+	public int movesForBestScore;
+
+	string GetSaveId(string item)
+	{
+		return DataStore.GetBaseIdentifier(SaveId.GameData) + "Level_" + name + "_" + item;
+	}
+
+	public bool IsLevelGoalComplete(int goal)
+	{
+		if(ES2.Exists(GetSaveId("Objective_" + goal)))
+		{
+			return ES2.Load<bool>(GetSaveId("Objective_" + goal));
+		}
+
+		return false;
+	}
+
+	public void SetLevelGoalComplete(int goal)
+	{
+		ES2.Save(true, GetSaveId("Objective_" + goal));
+	}
+
+	public string GetLevelObjectiveName(int goal)
+	{
+		return ScriptLocalization.Get(objectiveKeys[goal]);
+	}
+
+	public string GetLevelObjectiveDesc(int goal)
+	{
+		return ScriptLocalization.Get(objectiveKeys[goal] + "_Desc").Replace("{[VALUE]}", movesForBestScore.ToString());
+	}
+
+	public int GetLevelStars()
+	{
+		int stars = 0;
+		for(int i = 0; i < objectiveKeys.Length; i++)
+		{
+			if(IsLevelGoalComplete(i))
+			{
+				stars++;
+			}
+		}
+		return stars;
+	}
+
+	public bool HasDoubleCointPromtBeenShown()
+	{
+		if(ES2.Exists(GetSaveId("DoubleCoinPromt")))
+		{
+			return ES2.Load<bool>(GetSaveId("DoubleCoinPromt"));
+		}
+
+		return false;
+	}
+
+	public void SetDoubleCointPromtBeenShown()
+	{
+		ES2.Save(true, GetSaveId("DoubleCoinPromt"));
+	}
+
+	public bool HasRomeoWonWithThreeStars()
+	{
+		if(ES2.Exists(GetSaveId("RomeoThreeStars")))
+		{
+			return ES2.Load<bool>(GetSaveId("RomeoThreeStars"));
+		}
+
+		return false;
+	}
+
+	public void SetRomeoWonWithThreeStars()
+	{
+		ES2.Save(true, GetSaveId("RomeoThreeStars"));
+	}
+
+	public List<AiUnit> GetCops()
+	{
+		return new List<AiUnit>(GetComponentsInChildren<AiUnit>(true));
+	}
+
+	public Pickup[] GetPickups()
+	{
+		return GetComponentsInChildren<Pickup>(true);
+	}
+
+	/// <summary>
+	/// Collected pickups are inactive; a level without coins has them all.
+	/// </summary>
+	public bool AreAllCoinsCollected()
+	{
+		Pickup[] pickups = GetPickups();
+		for(int i = 0; i < pickups.Length; i++)
+		{
+			if(!pickups[i].isPowerup && pickups[i].gameObject.activeSelf)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	public void ResetLevel()
+	{
+		SandpitTile[] sandpits = GetComponentsInChildren<SandpitTile>(true);
+		for(int i = 0; i < sandpits.Length; i++)
+		{
+			sandpits[i].ResetTile();
+		}
+	}
+}

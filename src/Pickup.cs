@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Pickup : MonoBehaviour
+{
+	public bool isPowerup;
+	public PowerupType powerupType;
+}
