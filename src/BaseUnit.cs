@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class BaseUnit : MonoBehaviour
 {
-	public const float UNIT_HEIGHT = 0.5f;
+	private const float UNIT_HEIGHT = 0.5f;
 
 	public float moveTime = 0.25f;
 

@@ -187,6 +187,7 @@ public class Control : MonoBehaviour
 		}
 
 		StartPlayerTurn();
+		ActiveMenuManager.instance.SentMenuElementChangeEvent();
 	}
 
 	void StartPlayerTurn()
