@@ -76,6 +76,9 @@ public static class Game
                 if (s.activeInHierarchy)
                     foreach (var t in s.GetComponentsInChildren<UnityEngine.UI.Text>())
                         if (t.isActiveAndEnabled) Console.WriteLine("  " + t.name + ": " + t.text);
+                if (s.activeInHierarchy)
+                    foreach (var i in s.GetComponentsInChildren<UnityEngine.UI.Image>())
+                        if (i.isActiveAndEnabled && i.name.Contains("Star")) Console.WriteLine("  " + i.name + ": " + (i.color == Color.yellow ? "yellow" : i.color == Color.gray ? "gray" : i.color.ToString()));
                 break;
             default: Console.WriteLine("unknown command: " + cmd); break;
         }

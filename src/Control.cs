@@ -324,6 +324,16 @@ public class Control : MonoBehaviour
 		if(showPanels)
 		{
 			showPanels.ShowLevelCompletePanel();
+
+			int pickupsCollected = 0;
+			foreach(Pickup pickup in LevelManager.instance.GetActiveLevel().GetPickups())
+			{
+				if(!pickup.gameObject.activeSelf)
+				{
+					pickupsCollected++;
+				}
+			}
+			showPanels.SetLevelCompletePickupValue(pickupsCollected);
 		}
 	}
 }
