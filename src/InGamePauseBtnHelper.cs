@@ -12,14 +12,12 @@ public class InGamePauseBtnHelper : MonoBehaviour {
 	void Start () {
 		ActiveMenuManager.instance.OnActiveMenuElementChangeEvent += IniScreenChanged;
 		Control.instance.OnLevelStartedEvent += OnLevelStarted;
+		Control.instance.OnPlayerMoveCompleteEvent += OnPlayerMadeMove;
 		hasPlayerMadeMove = false;
 		pauseBtnGroup.gameObject.SetActive(false);
 		IniScreenChanged();
 	}
 
-	/// <summary>
-	/// Not subscribed to any event in the shown code.
-	/// </summary>
 	void OnPlayerMadeMove() {
 		pauseBtnGroup.gameObject.SetActive(false);
 		hasPlayerMadeMove = true;

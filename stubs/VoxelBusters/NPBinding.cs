@@ -51,22 +51,16 @@ namespace VoxelBusters.NativePlugins
 
         public void Authenticate(Action<bool, string> onCompletion)
         {
-            EngineHost.Defer(0f, () =>
-            {
-                IsAuthenticated = true;
-                if (onCompletion != null)
-                    onCompletion(true, null);
-            });
+            IsAuthenticated = true;
+            if (onCompletion != null)
+                onCompletion(true, null);
         }
 
         public void SignOut(Action<bool, string> onCompletion)
         {
-            EngineHost.Defer(0f, () =>
-            {
-                IsAuthenticated = false;
-                if (onCompletion != null)
-                    onCompletion(true, null);
-            });
+            IsAuthenticated = false;
+            if (onCompletion != null)
+                onCompletion(true, null);
         }
 
         public override string ToString()
