@@ -35,11 +35,6 @@ public static class AkSoundEngine
         rtpc[name] = value;
     }
 
-    public static void SetRTPCValue(string name, float value, GameObject gameObject)
-    {
-        rtpc[name] = value;
-    }
-
     internal static void Reset()
     {
         posted.Clear();

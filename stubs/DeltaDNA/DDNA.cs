@@ -5,7 +5,7 @@ namespace DeltaDNA
 {
     public static class Logger
     {
-        public enum Level { DEBUG, INFO, WARNING, ERROR }
+        public enum Level { DEBUG, WARNING }
     }
 
     public class DDNA

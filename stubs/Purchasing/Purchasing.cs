@@ -8,7 +8,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { NonConsumable }
     public enum AndroidStore { NotSpecified, GooglePlay }
-    public enum FakeStoreUIMode { Default, StandardUser }
+    public enum FakeStoreUIMode { StandardUser }
     public enum PurchaseProcessingResult { Complete }
     public enum PurchaseFailureReason { UserCancelled, PaymentDeclined, DuplicateTransaction }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
@@ -16,7 +16,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Skipped, Finished }
 
     public class ShowOptions
     {
@@ -17,7 +17,6 @@ namespace UnityEngine.Advertisements
         public static ShowResult hostResult = ShowResult.Finished;
         public static List<string> shown = new List<string>();
 
-        public static bool IsReady() { return hostReady; }
         public static bool IsReady(string placementId) { return hostReady; }
 
         public static void Show(string placementId, ShowOptions showOptions)

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+    public enum DeviceType { Handheld, Desktop }
 
     public enum KeyCode { A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
 
@@ -75,8 +75,6 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) { return EngineHost.buttonsDown.Contains(buttonName); }
         public static bool GetKey(KeyCode key) { return EngineHost.Keys.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && EngineHost.MouseButton; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && EngineHost.mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && EngineHost.mouseUp; }
     }
 
     public static class Time
@@ -90,11 +88,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(Text(message), false); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write("Warning: " + Text(message), false); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write("Error: " + Text(message), true); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { LogException(exception, null); }
 
         public static void LogException(Exception exception, Object context)

@@ -1,5 +1,4 @@
 // Stand-in for the engine's Component, Behaviour and MonoBehaviour (Invoke, coroutines) and the yield instructions.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -18,15 +17,11 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return (object)m_GameObject != null ? m_GameObject.transform : this as Transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -61,10 +56,7 @@ namespace UnityEngine
         internal long addIndex;
 
         public void Invoke(string methodName, float time) { EngineHost.Schedule(time, this, methodName, null); }
-        public void CancelInvoke() { EngineHost.timed.RemoveAll(t => ReferenceEquals(t.owner, this)); }
         public void CancelInvoke(string methodName) { EngineHost.timed.RemoveAll(t => ReferenceEquals(t.owner, this) && t.method == methodName); }
-        public bool IsInvoking() { return EngineHost.timed.Exists(t => ReferenceEquals(t.owner, this)); }
-        public bool IsInvoking(string methodName) { return EngineHost.timed.Exists(t => ReferenceEquals(t.owner, this) && t.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -74,17 +66,6 @@ namespace UnityEngine
                 return null;
             }
             return EngineHost.StartRoutine(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in EngineHost.coroutines)
-                if (c.owner == this && c.routine == routine) c.done = true;
         }
 
         public void StopAllCoroutines()
@@ -109,7 +90,6 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }

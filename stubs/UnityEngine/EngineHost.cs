@@ -39,7 +39,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<KeyValuePair<float, Object>> destroys = new List<KeyValuePair<float, Object>>();
         internal static HashSet<string> buttonsDown = new HashSet<string>();
-        internal static bool mouseDown, mouseUp;
         static HashSet<string> pendingButtons = new HashSet<string>();
         static HashSet<long> touching = new HashSet<long>();
         static readonly List<string> sceneNames = new List<string>();
@@ -49,7 +48,6 @@ namespace UnityEngine
         static double clock;
         static long seqCounter;
         static int orderCounter;
-        static bool lastMouse;
 
         static partial void ResetPlugins();
 
@@ -77,7 +75,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Time.frameCount = 0;
             MousePosition = Vector3.zero;
-            MouseButton = lastMouse = mouseDown = mouseUp = false;
+            MouseButton = false;
             buttonsDown.Clear();
             pendingButtons.Clear();
             Axes.Clear();
@@ -87,7 +85,7 @@ namespace UnityEngine
             Random.InitState(seed);
             Application.platform = RuntimePlatform.Android;
             Application.version = "1.0";
-            Application.bundleIdentifier = "com.example.partygame";
+            Application.bundleIdentifier = "com.example.game";
             Application.persistentDataPath = persistentDataPath;
             Application.targetFrameRate = -1;
             Application.isPlaying = true;
@@ -147,9 +145,6 @@ namespace UnityEngine
             clock += Time.deltaTime;
             Time.time = (float)clock;
             Time.frameCount++;
-            mouseDown = MouseButton && !lastMouse;
-            mouseUp = !MouseButton && lastMouse;
-            lastMouse = MouseButton;
             buttonsDown = pendingButtons;
             pendingButtons = new HashSet<string>();
             CheckTriggers();

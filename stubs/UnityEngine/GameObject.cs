@@ -14,8 +14,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -54,8 +52,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             EngineHost.HierarchyChanged(this, was);
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType) { return AddComponentInternal(componentType, true); }
@@ -130,26 +126,6 @@ namespace UnityEngine
             foreach (Component c in g.components)
                 if (c is T t && !c.destroyed) found.Add(t);
             foreach (Transform child in g.m_Transform.children) Collect(child.m_GameObject, includeInactive, found);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy)
-                {
-                    T c = t.m_GameObject.GetComponent<T>();
-                    if (c != null) return c;
-                }
-            return default(T);
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            if (!activeInHierarchy) return;
-            bool received = false;
-            foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed && EngineHost.Send(mb, methodName, value)) received = true;
-            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)

@@ -32,21 +32,13 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin, direction;
-
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
     }
 
     public struct RaycastHit
     {
         internal Collider m_Collider;
-        internal Vector3 m_Point;
-        internal float m_Distance;
 
         public Collider collider { get { return m_Collider; } }
-        public Vector3 point { get { return m_Point; } }
-        public float distance { get { return m_Distance; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
     }
 
     public static class Physics
@@ -67,7 +59,7 @@ namespace UnityEngine
                 if (near <= maxDistance && near < best)
                 {
                     best = near;
-                    hitInfo = new RaycastHit { m_Collider = c, m_Point = origin + d * near, m_Distance = near };
+                    hitInfo = new RaycastHit { m_Collider = c };
                 }
             }
             return hitInfo.m_Collider != null;

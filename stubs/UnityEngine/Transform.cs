@@ -14,10 +14,8 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -31,7 +29,6 @@ namespace UnityEngine
             set { m_LocalRotation = HasParent ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return HasParent ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
@@ -40,15 +37,12 @@ namespace UnityEngine
         bool HasParent { get { return (object)m_Parent != null; } }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public Transform root { get { return HasParent ? m_Parent.root : this; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Transform Find(string name) { return children.Find(c => c.name == name); }
         public Transform FindChild(string name) { return Find(name); }
-
-        public int GetSiblingIndex() { return HasParent ? m_Parent.children.IndexOf(this) : 0; }
 
         public void SetSiblingIndex(int index)
         {
@@ -93,8 +87,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (l - m_LocalPosition);
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
         }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public void LookAt(Transform target) { LookAt(target.position); }
 

@@ -23,11 +23,6 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current { get; set; }
 
-        public GameObject currentSelectedGameObject
-        {
-            get { return selected; }
-        }
-
         public void SetSelectedGameObject(GameObject selected)
         {
             this.selected = selected;

@@ -25,11 +25,6 @@ namespace UnityEngine.UI
             vertices.AddRange(stream);
         }
 
-        public int currentVertCount
-        {
-            get { return vertices.Count; }
-        }
-
         public void Clear()
         {
             vertices.Clear();
