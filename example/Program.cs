@@ -78,7 +78,7 @@ public static class Game
                         if (t.isActiveAndEnabled) Console.WriteLine("  " + t.name + ": " + t.text);
                 if (s.activeInHierarchy)
                     foreach (var i in s.GetComponentsInChildren<UnityEngine.UI.Image>())
-                        if (i.isActiveAndEnabled && i.name.Contains("Star")) Console.WriteLine("  " + i.name + ": " + (i.color == Color.yellow ? "yellow" : i.color == Color.gray ? "gray" : i.color.ToString()));
+                        if (i.isActiveAndEnabled && (i.color == Color.yellow || i.color == Color.gray)) Console.WriteLine("  " + i.name + ": " + (i.color == Color.yellow ? "yellow" : "gray"));
                 break;
             default: Console.WriteLine("unknown command: " + cmd); break;
         }

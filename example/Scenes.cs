@@ -17,7 +17,7 @@ public static class Scenes
 {
     public static bool amazon;
     const float Slot = 100f;
-    static GameObject control, charSelect;
+    static GameObject control, charSelect, charSelectReturn;
     static Digging digging;
     static ShowPanels panels;
     static PlayMakerFSM fsm;
@@ -82,7 +82,13 @@ public static class Scenes
         return go;
     }
 
-    static void OpenCharSelect() => fsm.SendEvent("GoToCharSelect");
+    static void OpenCharSelect()
+    {
+        charSelectReturn = null;
+        fsm.SendEvent("GoToCharSelect");
+    }
+
+    static UnityAction OpenCharSelectFrom(GameObject screen) => () => { screen.SetActive(false); OpenCharSelect(); charSelectReturn = screen; };
     static void Finished() => fsm.SendEvent("FINISHED");
 
     public static void WorldArt()
@@ -265,11 +271,13 @@ public static class Scenes
         var title = Txt("MenuTitle", m, "Main menu");
         title.gameObject.AddComponent<NicerOutline>();
         var play = Btn("PlayButton", m, panels.HideMenu, ctl.MoveToSetupGameState);
-        var pugs = Btn("PugsButton", m, OpenCharSelect);
+        var pugs = Btn("PugsButton", m, OpenCharSelectFrom(menu));
         Txt("PugsButtonText", pugs.transform);
         pugs.gameObject.AddComponent<PugsBtnHelper>();
         var settingsBtn = Btn("SettingsButton", m, panels.ShowOptionsPanel);
-        Ui("AmazonSettingsSpot", m, typeof(PlatformUiItemMover)).GetComponent<PlatformUiItemMover>().rectTransToMove = (RectTransform)settingsBtn.transform;
+        var spot = Ui("AmazonSettingsSpot", m, typeof(PlatformUiItemMover));
+        ((RectTransform)spot.transform).anchoredPosition = new Vector2(0, -120);
+        spot.GetComponent<PlatformUiItemMover>().rectTransToMove = (RectTransform)settingsBtn.transform;
         var mh = menu.GetComponent<MainMenuHelper>();
         mh.defaultSelectedButton = play.gameObject;
         mh.iapHintPanel = Popup("IapHintPanel", m, "");
@@ -432,7 +440,7 @@ public static class Scenes
         gp.animOverride = "Pulse";
         gp.canGetPrizeStringMsg = "GetPrize";
         gp.notEnoughCoinsMsgKey = "NotEnoughCoins";
-        Btn("ResultsPugsButton", l, OpenCharSelect);
+        Btn("ResultsPugsButton", l, OpenCharSelectFrom(lc));
 
         var bp = Panel("BustedPanel", u, UiMenuElements.MenuBusted, typeof(BustedScreenHelper));
         var bs = bp.GetComponent<BustedScreenHelper>();
@@ -440,7 +448,7 @@ public static class Scenes
         Txt("BustedTitle", bs.bustedPanelContent.transform, "Busted!");
         bs.txtPugName = Txt("BustedPugName", bs.bustedPanelContent.transform);
         bs.defaultSelectedButton = Btn("RetryButton", bs.bustedPanelContent.transform, bs.OnPlayPressed).gameObject;
-        Btn("BustedPugsButton", bs.bustedPanelContent.transform, OpenCharSelect);
+        Btn("BustedPugsButton", bs.bustedPanelContent.transform, OpenCharSelectFrom(bp));
         bs.charVerticalOffset = -0.25f;
         bs.charRotation = 25f;
 
@@ -479,7 +487,7 @@ public static class Scenes
         csShare.theEntireUi = ui;
         cs.shareBtn = Btn("CharShareButton", t, csShare.OnShareBtnPressed).gameObject;
         Btn("PugVoiceButton", t, cs.PlayAudioForUnlockedPug);
-        Btn("CharBackButton", t, Hide(charSelect), Finished);
+        Btn("CharBackButton", t, Hide(charSelect), () => { if (charSelectReturn) charSelectReturn.SetActive(true); }, Finished);
 
         var dp = Panel("DigPanel", u, UiMenuElements.MenuDig);
         var d = dp.transform;

@@ -210,7 +210,7 @@ public class CharSelectCreator : MonoBehaviour {
 
 		CameraSmoothLookAt.instance.SetInterpCameraTargetPosition(GetCamTargetPosition());
 		UpdateVisibleChars(currentChar);
-		if(!firstHighlightedPug)
+		if(firstHighlightedPug)
 		{
 			PlayAudioForUnlockedPug();
 		}

@@ -71,6 +71,12 @@ public class Control : MonoBehaviour
 		showPanels = FindObjectOfType<ShowPanels>();
 
 		EnableAudio(doesPLayerWantAudioEnabled);
+		// After every Start, so the boot count is loaded.
+		Invoke("ReportGameBooted", 0f);
+	}
+
+	void ReportGameBooted()
+	{
 		TelemetryManager.instance.PostGameBootedEvent();
 	}
 
@@ -161,6 +167,7 @@ public class Control : MonoBehaviour
 		}
 
 		LevelManager.instance.SetupActiveLevel();
+		UnitManager.instance.UpdatePlayerUnitPrefab(CharManager.instance.GetPrefabForActiveChar());
 		UnitManager.instance.SetupUnitsForLevel(LevelManager.instance.GetActiveLevel());
 		PickupManager.instance.ResetLevelPickups();
 

@@ -45,17 +45,22 @@ public class Level : MonoBehaviour
 		return ScriptLocalization.Get(objectiveKeys[goal] + "_Desc").Replace("{[VALUE]}", movesForBestScore.ToString());
 	}
 
+	/// <summary>
+	/// The most objectives met in one winning play.
+	/// </summary>
 	public int GetLevelStars()
 	{
-		int stars = 0;
-		for(int i = 0; i < objectiveKeys.Length; i++)
+		if(ES2.Exists(GetSaveId("Stars")))
 		{
-			if(IsLevelGoalComplete(i))
-			{
-				stars++;
-			}
+			return ES2.Load<int>(GetSaveId("Stars"));
 		}
-		return stars;
+
+		return 0;
+	}
+
+	public void SetLevelStars(int stars)
+	{
+		ES2.Save(stars, GetSaveId("Stars"));
 	}
 
 	public bool HasDoubleCointPromtBeenShown()

@@ -160,7 +160,8 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves the objectives met by this winning play; each stays met once saved.
+	/// Saves the objectives met by this winning play; each stays met once saved, and the stars keep
+	/// the best play.
 	/// </summary>
 	public void SaveLevelResults()
 	{
@@ -176,6 +177,12 @@ public class LevelManager : MonoBehaviour
 		if(fewMoves)
 		{
 			level.SetLevelGoalComplete(2);
+		}
+
+		int stars = 1 + (allCoins ? 1 : 0) + (fewMoves ? 1 : 0);
+		if(stars > level.GetLevelStars())
+		{
+			level.SetLevelStars(stars);
 		}
 
 		// Three-star wins with the Romeo character count once per level.

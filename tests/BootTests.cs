@@ -13,5 +13,6 @@ public class BootTests : GameTest
         Assert.Equal(0, TelemetryManager.instance.GetTotalGameBoots());
         Boot();
         Assert.Equal(1, TelemetryManager.instance.GetTotalGameBoots());
+        Assert.Equal("1", DDNA.Instance.RecordedEvents.Single(e => e.Name == "gameBooted").Parameters["gameBoots"]);
     }
 }

@@ -81,6 +81,8 @@ public class PlayTests : GameTest
         Run("wait 5");
         Assert.False(Shown("IapHintPanel"));
         Assert.Equal("Pugs 2/50", TextOf("PugsButtonText"));
+        Run("click PugsButton", "wait 1", "drag CharScroll -200", "click UnlockWithVideoButton", "wait 1", "click CharBackButton");
+        Assert.Equal("Pugs 3/50", TextOf("PugsButtonText"));
         File.Delete(Path.Combine(saveDir, "ES2.json"));
         Boot("ios");
         Run("wait 5");
@@ -264,6 +266,21 @@ public class PlayTests : GameTest
         Boot();
         Assert.Equal(3, LevelManager.instance.levels[0].GetLevelStars());
         Assert.Equal(0, LevelManager.instance.levels[1].GetLevelStars());
+    }
+
+    [Fact]
+    public void PlayStarsCountTheBestSinglePlay()
+    {
+        ToLevel2();
+        Swipes("up", "up", "right", "left", "right", "right", "right", "down", "down", "right");
+        Run("wait 1");
+        Assert.Equal(new[] { "y", "y", "g" }, Stars("ResultStar"));
+        Run("click ResultsPugsButton", "wait 1", "click SelectCharButton", "wait 1");
+        Swipes("up", "right", "up", "right", "right", "down", "down", "right");
+        Run("wait 1");
+        Assert.Equal(new[] { "y", "y", "y" }, Stars("ResultStar"));
+        Assert.False(Obj("GoodJobText").GetComponent<Text>().enabled);
+        Assert.Equal(2, LevelManager.instance.GetActiveLevel().GetLevelStars());
     }
 
     [Fact]

@@ -178,6 +178,8 @@ public class RewardTests : GameTest
         Assert.Equal("ReloadWithDiffChar", DDNA.Instance.RecordedEvents.Last(e => e.Name == "missionFailed").Parameters["terminationReason"]);
         Boot();
         Assert.Equal(CharType.Pug_003, CharManager.instance.GetActiveChar().character);
+        StartFirstLevel();
+        Assert.Same(CharManager.instance.characters[2].charPrefab, UnitManager.instance.playerUnitPrefab);
     }
 
     [Fact]
