@@ -16,7 +16,7 @@ namespace UnityEngine
         public static bool PrintLogs = true;
         public static List<string> Logs = new List<string>(), Errors = new List<string>();
         public static TimeSpan ClockOffset;
-        public static DateTime Now { get { return DateTime.Now + ClockOffset; } }
+        public static DateTime Now { get { return startedAt + TimeSpan.FromSeconds(clock) + ClockOffset; } }
         public static Vector3 MousePosition;
         public static bool MouseButton;
         public static Dictionary<string, float> Axes = new Dictionary<string, float>();
@@ -46,6 +46,7 @@ namespace UnityEngine
         static readonly Stack<List<MonoBehaviour>> loading = new Stack<List<MonoBehaviour>>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static double clock;
+        static DateTime startedAt = DateTime.Now;
         static long seqCounter;
         static int orderCounter;
 
@@ -70,6 +71,7 @@ namespace UnityEngine
             loading.Clear();
             suppress = 0;
             clock = 0;
+            startedAt = DateTime.Now;
             Time.time = 0f;
             Time.deltaTime = FrameTime;
             Time.timeScale = 1f;
