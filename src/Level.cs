@@ -20,14 +20,14 @@ public class Level : MonoBehaviour
 		return DataStore.GetBaseIdentifier(SaveId.GameData) + "Level_" + name + "_" + item;
 	}
 
+	bool IsSaved(string item)
+	{
+		return ES2.Exists(GetSaveId(item)) && ES2.Load<bool>(GetSaveId(item));
+	}
+
 	public bool IsLevelGoalComplete(int goal)
 	{
-		if(ES2.Exists(GetSaveId("Objective_" + goal)))
-		{
-			return ES2.Load<bool>(GetSaveId("Objective_" + goal));
-		}
-
-		return false;
+		return IsSaved("Objective_" + goal);
 	}
 
 	public void SetLevelGoalComplete(int goal)
@@ -65,12 +65,7 @@ public class Level : MonoBehaviour
 
 	public bool HasDoubleCointPromtBeenShown()
 	{
-		if(ES2.Exists(GetSaveId("DoubleCoinPromt")))
-		{
-			return ES2.Load<bool>(GetSaveId("DoubleCoinPromt"));
-		}
-
-		return false;
+		return IsSaved("DoubleCoinPromt");
 	}
 
 	public void SetDoubleCointPromtBeenShown()
@@ -80,12 +75,7 @@ public class Level : MonoBehaviour
 
 	public bool HasRomeoWonWithThreeStars()
 	{
-		if(ES2.Exists(GetSaveId("RomeoThreeStars")))
-		{
-			return ES2.Load<bool>(GetSaveId("RomeoThreeStars"));
-		}
-
-		return false;
+		return IsSaved("RomeoThreeStars");
 	}
 
 	public void SetRomeoWonWithThreeStars()

@@ -100,7 +100,7 @@ public class PickupManager : MonoBehaviour
 		{
 			return new Pickup[0];
 		}
-		return level.GetComponentsInChildren<Pickup>(true);
+		return level.GetPickups();
 	}
 
 	//every pickup of the level is back in place when the level starts
