@@ -3,14 +3,18 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
+using UnityEngine.Advertisements;
 
 public static class Game
 {
-    public static void Boot(string saveDir = null, int seed = 1)
+    public static void Boot(string saveDir = null, int? seed = null)
     {
         saveDir = saveDir ?? Environment.GetEnvironmentVariable("GAME_SAVE_DIR") ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(saveDir);
-        EngineHost.Reset(saveDir, seed);
+        string fixedSeed = Environment.GetEnvironmentVariable("GAME_SEED");
+        EngineHost.Reset(saveDir, seed ?? (fixedSeed != null ? int.Parse(fixedSeed) : Environment.TickCount));
+        Advertisement.hostReady = Environment.GetEnvironmentVariable("GAME_ADS") != "none";
+        if (Environment.GetEnvironmentVariable("GAME_ADS") == "skipped") Advertisement.hostResult = ShowResult.Skipped;
         if (Environment.GetEnvironmentVariable("GAME_PLATFORM") == "ios")
         {
             Application.platform = RuntimePlatform.IPhonePlayer;
@@ -73,6 +77,7 @@ public static class Game
                 var s = Find(arg, false);
                 if (!s) break;
                 Console.WriteLine(arg + ": " + (s.activeInHierarchy ? "active" : "inactive"));
+                if (s.activeInHierarchy) Console.WriteLine("  position: " + s.transform.position);
                 if (s.activeInHierarchy)
                     foreach (var t in s.GetComponentsInChildren<UnityEngine.UI.Text>())
                         if (t.isActiveAndEnabled) Console.WriteLine("  " + t.name + ": " + t.text);

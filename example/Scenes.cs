@@ -22,6 +22,7 @@ public static class Scenes
     static ShowPanels panels;
     static PlayMakerFSM fsm;
     static Light cameraLight;
+    static CameraSmoothLookAt look;
 
     static readonly (string[] map, UnitMoveDirection[] solution, UnitMoveDirection[][] patrols)[] levels =
     {
@@ -91,6 +92,12 @@ public static class Scenes
     static UnityAction OpenCharSelectFrom(GameObject screen) => () => { screen.SetActive(false); OpenCharSelect(); charSelectReturn = screen; };
     static void Finished() => fsm.SendEvent("FINISHED");
 
+    static void MenuCamera()
+    {
+        if (Screen.width < Screen.height) look.SetStaticPortraitCamera();
+        else look.SetStaticLandscapeCamera();
+    }
+
     public static void WorldArt()
     {
         Obj("Sun", null, typeof(Light));
@@ -103,10 +110,9 @@ public static class Scenes
         var landscape = Place("LandscapeCameraSpot", null, new Vector3(-4, 5, -2));
         portrait.transform.rotation = Quaternion.Euler(50, 90, 0);
         landscape.transform.rotation = Quaternion.Euler(40, 90, 0);
-        var cam = Place("Main Camera", null, landscape.transform.position, typeof(Camera), typeof(CameraSmoothLookAt), typeof(VintageFast), typeof(DepthOfField), typeof(DynamicDOF), typeof(PerlinShake), typeof(HappyTapTapPug));
+        var cam = Obj("Main Camera", null, typeof(Camera), typeof(CameraSmoothLookAt), typeof(VintageFast), typeof(DepthOfField), typeof(DynamicDOF), typeof(PerlinShake), typeof(HappyTapTapPug));
         cam.tag = "MainCamera";
-        cam.transform.rotation = landscape.transform.rotation;
-        var look = cam.GetComponent<CameraSmoothLookAt>();
+        look = cam.GetComponent<CameraSmoothLookAt>();
         look.lineupCamera = lineup.GetComponent<Camera>();
         look.portraitCameraTransform = portrait.transform;
         look.landscapeCameraTransform = landscape.transform;
@@ -296,6 +302,7 @@ public static class Scenes
         dd.coinRewardFX = Ui("DoubleCoinsFX", m);
         dd.defaultSelectedButton = Btn("DoubleCoinsWatchButton", dd.transform, dd.ShowAdForMoreCoins).gameObject;
         menu.SetActive(true);
+        MenuCamera();
 
         var settings = Panel("SettingsPanel", u, UiMenuElements.MenuSettings, typeof(CreditsHelper));
         var ch = settings.GetComponent<CreditsHelper>();
@@ -487,7 +494,7 @@ public static class Scenes
         csShare.theEntireUi = ui;
         cs.shareBtn = Btn("CharShareButton", t, csShare.OnShareBtnPressed).gameObject;
         Btn("PugVoiceButton", t, cs.PlayAudioForUnlockedPug);
-        Btn("CharBackButton", t, Hide(charSelect), () => { if (charSelectReturn) charSelectReturn.SetActive(true); }, Finished);
+        Btn("CharBackButton", t, Hide(charSelect), () => { if (charSelectReturn) charSelectReturn.SetActive(true); if (charSelectReturn == panels.menuPanel) MenuCamera(); }, Finished);
 
         var dp = Panel("DigPanel", u, UiMenuElements.MenuDig);
         var d = dp.transform;

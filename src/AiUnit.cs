@@ -9,7 +9,7 @@ public class AiUnit : BaseUnit
 {
 	public List<UnitMoveDirection> patrol = new List<UnitMoveDirection>();
 
-	internal int patrolIndex;
+	public int patrolIndex;
 
 	private bool hasStartPlace;
 	private Vector3 startPosition;

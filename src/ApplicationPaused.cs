@@ -10,7 +10,7 @@ public class ApplicationPaused : MonoBehaviour
 	/// </summary>
 	void OnApplicationFocus(bool focusStatus) 
 	{
-		isPaused = !focusStatus;
+		isPaused = focusStatus; 
 		if (focusStatus) 
 		{
 			if (Control.instance.doesPLayerWantAudioEnabled) 

@@ -49,13 +49,17 @@ public class BaseUnit : MonoBehaviour
 	/// </summary>
 	public static bool IsTileWalkable(Vector3 position)
 	{
+		return GetTileTag(position).StartsWith("tile");
+	}
+
+	protected static string GetTileTag(Vector3 position)
+	{
 		RaycastHit hit;
-		Vector3 origin = SnapToTile(position);
-		if(Physics.Raycast(origin, Vector3.down, out hit, 1f))
+		if(Physics.Raycast(SnapToTile(position), Vector3.down, out hit, 1f))
 		{
-			return hit.collider.gameObject.tag.StartsWith("tile");
+			return hit.collider.gameObject.tag;
 		}
-		return false;
+		return string.Empty;
 	}
 
 	public bool IsMoving()
@@ -92,6 +96,7 @@ public class BaseUnit : MonoBehaviour
 			return false;
 		}
 
+		OnMoveStarted();
 		transform.rotation = Quaternion.LookRotation(step);
 		StartMove(target, false);
 		return true;
@@ -145,6 +150,10 @@ public class BaseUnit : MonoBehaviour
 		{
 			OnMoveComplete();
 		}
+	}
+
+	protected virtual void OnMoveStarted()
+	{
 	}
 
 	protected virtual void OnMoveComplete()

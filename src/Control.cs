@@ -25,6 +25,8 @@ public class Control : MonoBehaviour
 	public float bustDelay = 1f;
 	// Seconds without a move after which the player counts as inactive.
 	public float inactivityTime = 10f;
+	// Seconds of the fade from black once a level is set up.
+	public float levelFadeTime = 0.5f;
 
 	public bool doesPLayerWantAudioEnabled = true;
 	public GameState gameState = GameState.None;
@@ -33,6 +35,7 @@ public class Control : MonoBehaviour
 	public bool playerIsWaitingToBeBusted;
 
 	private ShowPanels showPanels;
+	private SceneFadeInOut fade;
 	private float lastActivityTime;
 	private bool isPlayersTurn;
 	private bool aiTurnInProgress;
@@ -50,11 +53,6 @@ public class Control : MonoBehaviour
 		else if(instance != this)
 			Destroy(gameObject);
 
-		if(gameflowFSM == null)
-		{
-			gameflowFSM = GetComponent<PlayMakerFSM>();
-		}
-
 		if(ES2.Exists(DataStore.GetBaseIdentifier(SaveId.GameData) + audioEnabledId))
 		{
 			doesPLayerWantAudioEnabled = ES2.Load<bool>(DataStore.GetBaseIdentifier(SaveId.GameData) + audioEnabledId);
@@ -63,12 +61,8 @@ public class Control : MonoBehaviour
 
 	void Start()
 	{
-		if(ui == null)
-		{
-			ui = GameObject.Find("UI");
-		}
-
 		showPanels = FindObjectOfType<ShowPanels>();
+		fade = GetComponent<SceneFadeInOut>();
 
 		EnableAudio(doesPLayerWantAudioEnabled);
 		// After every Start, so the boot count is loaded.
@@ -166,6 +160,7 @@ public class Control : MonoBehaviour
 			showPanels.HideLevelCompletePanel();
 		}
 
+		fade.FadeToBlack(0f);
 		LevelManager.instance.SetupActiveLevel();
 		UnitManager.instance.UpdatePlayerUnitPrefab(CharManager.instance.GetPrefabForActiveChar());
 		UnitManager.instance.SetupUnitsForLevel(LevelManager.instance.GetActiveLevel());
@@ -195,6 +190,12 @@ public class Control : MonoBehaviour
 
 		StartPlayerTurn();
 		ActiveMenuManager.instance.SentMenuElementChangeEvent();
+		Invoke("ClearLevelFade", 0f);
+	}
+
+	void ClearLevelFade()
+	{
+		fade.FadeToClear(levelFadeTime);
 	}
 
 	void StartPlayerTurn()
@@ -312,6 +313,7 @@ public class Control : MonoBehaviour
 		TelemetryManager.instance.PostLevelEndEvent(LevelManager.instance.GetActiveLevelName(), TelemetryLevelEndReason.Busted, timeSpentPlayingCurrentLevel, LevelManager.instance.movesTakenOnCurrentLevelPlay, string.Empty);
 		gameState = GameState.Busted;
 		CameraSmoothLookAt.instance.SetBustedCamera();
+		fade.FadeToBlack(0f);
 
 		if(showPanels)
 		{
@@ -331,16 +333,7 @@ public class Control : MonoBehaviour
 		if(showPanels)
 		{
 			showPanels.ShowLevelCompletePanel();
-
-			int pickupsCollected = 0;
-			foreach(Pickup pickup in LevelManager.instance.GetActiveLevel().GetPickups())
-			{
-				if(!pickup.gameObject.activeSelf)
-				{
-					pickupsCollected++;
-				}
-			}
-			showPanels.SetLevelCompletePickupValue(pickupsCollected);
+			showPanels.SetLevelCompletePickupValue(LevelManager.instance.GetActiveLevel().GetCollectedPickupCount());
 		}
 	}
 }

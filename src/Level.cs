@@ -46,21 +46,19 @@ public class Level : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The most objectives met in one winning play.
+	/// The objectives met, as the stars show them.
 	/// </summary>
 	public int GetLevelStars()
 	{
-		if(ES2.Exists(GetSaveId("Stars")))
+		int stars = 0;
+		for(int i = 0; i < objectiveKeys.Length; i++)
 		{
-			return ES2.Load<int>(GetSaveId("Stars"));
+			if(IsLevelGoalComplete(i))
+			{
+				stars++;
+			}
 		}
-
-		return 0;
-	}
-
-	public void SetLevelStars(int stars)
-	{
-		ES2.Save(stars, GetSaveId("Stars"));
+		return stars;
 	}
 
 	public bool HasDoubleCointPromtBeenShown()
@@ -98,15 +96,25 @@ public class Level : MonoBehaviour
 	/// </summary>
 	public bool AreAllCoinsCollected()
 	{
-		Pickup[] pickups = GetPickups();
-		for(int i = 0; i < pickups.Length; i++)
+		return CountPickups(false, false) == 0;
+	}
+
+	public int GetCollectedPickupCount()
+	{
+		return CountPickups(true, true);
+	}
+
+	int CountPickups(bool collected, bool withPowerups)
+	{
+		int count = 0;
+		foreach(Pickup pickup in GetPickups())
 		{
-			if(!pickups[i].isPowerup && pickups[i].gameObject.activeSelf)
+			if(pickup.gameObject.activeSelf != collected && (withPowerups || !pickup.isPowerup))
 			{
-				return false;
+				count++;
 			}
 		}
-		return true;
+		return count;
 	}
 
 	public void ResetLevel()

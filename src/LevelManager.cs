@@ -60,18 +60,12 @@ public class LevelManager : MonoBehaviour
 
 	public Level GetActiveLevel()
 	{
-		if(activeLevelIndex < 0 || activeLevelIndex >= levels.Count)
-		{
-			return null;
-		}
-
 		return levels[activeLevelIndex];
 	}
 
 	public string GetActiveLevelName()
 	{
-		Level level = GetActiveLevel();
-		return level ? level.name : string.Empty;
+		return GetActiveLevel().name;
 	}
 
 	public int GetIndexOfCurrentLevel()
@@ -107,8 +101,7 @@ public class LevelManager : MonoBehaviour
 
 	public Transform GetCurrrentLevelGoal()
 	{
-		Level level = GetActiveLevel();
-		return level ? level.goalTile : null;
+		return GetActiveLevel().goalTile;
 	}
 
 	public bool HasPlayerReachedGoalTile()
@@ -118,14 +111,8 @@ public class LevelManager : MonoBehaviour
 			return false;
 		}
 
-		Transform goal = GetCurrrentLevelGoal();
-		if(!goal)
-		{
-			return false;
-		}
-
 		PlayerUnit player = UnitManager.instance.GetPlayerUnitLogic();
-		return !player.IsMoving() && BaseUnit.IsSameTile(player.transform.position, goal.position);
+		return !player.IsMoving() && BaseUnit.IsSameTile(player.transform.position, GetCurrrentLevelGoal().position);
 	}
 
 	/// <summary>
@@ -160,8 +147,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves the objectives met by this winning play; each stays met once saved, and the stars keep
-	/// the best play.
+	/// Saves the objectives met by this winning play; each stays met once saved.
 	/// </summary>
 	public void SaveLevelResults()
 	{
@@ -177,12 +163,6 @@ public class LevelManager : MonoBehaviour
 		if(fewMoves)
 		{
 			level.SetLevelGoalComplete(2);
-		}
-
-		int stars = 1 + (allCoins ? 1 : 0) + (fewMoves ? 1 : 0);
-		if(stars > level.GetLevelStars())
-		{
-			level.SetLevelStars(stars);
 		}
 
 		// Three-star wins with the Romeo character count once per level.

@@ -8,8 +8,6 @@ public class PickupManager : MonoBehaviour
 
 	private const string totalPointsId = "totalPoints";
 	private const string coinPickupType = "Coin";
-	//pickups closer than this on the ground plane count as being on the same tile
-	private const float pickupRange = 0.1f;
 
 	public static PickupManager instance;
 
@@ -91,16 +89,7 @@ public class PickupManager : MonoBehaviour
 
 	private Pickup[] GetActiveLevelPickups()
 	{
-		if(!LevelManager.instance)
-		{
-			return new Pickup[0];
-		}
-		Level level = LevelManager.instance.GetActiveLevel();
-		if(!level)
-		{
-			return new Pickup[0];
-		}
-		return level.GetPickups();
+		return LevelManager.instance.GetActiveLevel().GetPickups();
 	}
 
 	//every pickup of the level is back in place when the level starts
@@ -118,14 +107,7 @@ public class PickupManager : MonoBehaviour
 		Pickup[] pickups = GetActiveLevelPickups();
 		for(int i = 0; i < pickups.Length; i++)
 		{
-			if(!pickups[i].gameObject.activeSelf)
-			{
-				continue;
-			}
-
-			Vector3 offset = pickups[i].transform.position - position;
-			offset.y = 0f;
-			if(offset.magnitude < pickupRange)
+			if(pickups[i].gameObject.activeSelf && BaseUnit.IsSameTile(pickups[i].transform.position, position))
 			{
 				CollectPickup(pickups[i]);
 			}

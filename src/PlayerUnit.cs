@@ -16,8 +16,8 @@ public class PlayerUnit : BaseUnit
 
 	public bool isUsingSandpit;
 
-	internal int movesTakenThisTurn;
-	internal int doubleMoveTurnsLeft;
+	public int movesTakenThisTurn;
+	public int doubleMoveTurnsLeft;
 
 	private List<GameObject> hintMarks = new List<GameObject>();
 	private bool hintsShown;
@@ -60,12 +60,7 @@ public class PlayerUnit : BaseUnit
 
 	public bool IsUnitStandingOnSandpit()
 	{
-		RaycastHit hit;
-		if(Physics.Raycast(transform.position, Vector3.down, out hit, 1f))
-		{
-			return hit.collider.gameObject.tag == "tile_sandpit";
-		}
-		return false;
+		return GetTileTag(transform.position) == "tile_sandpit";
 	}
 
 	public void PlayDigAnim()
@@ -122,21 +117,13 @@ public class PlayerUnit : BaseUnit
 			return;
 		}
 
-		UnitMoveDirection direction = InputManager.instance.GetPlayerInputDirection();
-		if(direction == UnitMoveDirection.None)
-		{
-			return;
-		}
+		MoveInDirection(InputManager.instance.GetPlayerInputDirection());
+	}
 
-		if(!IsTileWalkable(GetTilePosition() + GetDirectionVector(direction)))
-		{
-			return;
-		}
-
+	protected override void OnMoveStarted()
+	{
 		UnitManager.instance.SaveUndoSnapshot();
 		clearHints();
-		Control.instance.ResetInactivityTimer();
-		MoveInDirection(direction);
 	}
 
 	protected override void OnMoveComplete()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using I2.Loc;
 
 public class PrizeManager : MonoBehaviour
 {
@@ -94,14 +93,7 @@ public class PrizeManager : MonoBehaviour
 
 	public string GetCollectibleName(CollectibleType type)
 	{
-		for(int i = 0; i < collectibles.Count; i++)
-		{
-			if(collectibles[i].thisCollectible == type)
-			{
-				return collectibles[i].GetName();
-			}
-		}
-		return ScriptLocalization.Get(type.ToString());
+		return collectibles.Find(c => c.thisCollectible == type).GetName();
 	}
 
 	private string GetCollectibleSaveKey(CollectibleType type)

@@ -54,12 +54,6 @@ public class TimeRewardManager : MonoBehaviour
 
 	public void RewardClaimed()
 	{
-		if(!IsAwardReady())
-		{
-			Debug.Log("RewardClaimed called before the reward was ready!");
-			return;
-		}
-
 		PickupManager.instance.AwardPoints(PickupManager.instance.GetDailyRewardAmount(), TelemetryPointChangeReason.ADVANCED_CLAIM);
 
 		nextRewardTicks = UnbiasedTime.Instance.Now().AddSeconds(secondsBetweenRewards).Ticks;

@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using DeltaDNA;
 using Xunit;
 
@@ -8,7 +9,8 @@ public class BootTests : GameTest
     public void BootLoadsTheScenesAndReportsTheBoot()
     {
         Assert.True(Shown("MenuPanel"));
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<Control>());
+        foreach (var manager in new[] { typeof(Control), typeof(ActiveMenuManager), typeof(UnitManager), typeof(LevelManager), typeof(PickupManager), typeof(PrizeManager), typeof(AdManager), typeof(AchievementsManager), typeof(TimeRewardManager), typeof(TelemetryManager), typeof(CharManager), typeof(IAPManager), typeof(InputManager) })
+            Assert.Same(Assert.Single(Resources.FindObjectsOfTypeAll(manager)), manager.GetField("instance").GetValue(null));
         Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == "gameBooted");
         Assert.Equal(0, TelemetryManager.instance.GetTotalGameBoots());
         Boot();

@@ -16,8 +16,9 @@ public abstract class GameTest : IDisposable
         Boot();
     }
 
-    protected void Boot(string platform = null, string device = null, string build = null)
+    protected void Boot(string platform = null, string device = null, string build = null, string ads = null)
     {
+        Environment.SetEnvironmentVariable("GAME_ADS", ads);
         Environment.SetEnvironmentVariable("GAME_PLATFORM", platform);
         Environment.SetEnvironmentVariable("GAME_DEVICE", device);
         Environment.SetEnvironmentVariable("GAME_BUILD", build);
@@ -59,6 +60,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
         Environment.SetEnvironmentVariable("GAME_DEVICE", null);
         Environment.SetEnvironmentVariable("GAME_BUILD", null);
+        Environment.SetEnvironmentVariable("GAME_ADS", null);
         try { Directory.Delete(saveDir, true); } catch (IOException) { }
         Assert.Empty(errors);
     }

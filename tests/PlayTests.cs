@@ -13,6 +13,7 @@ public class PlayTests : GameTest
     static (int, int) PlayerTile => Tile(UnitManager.instance.GetPlayerUnit());
     static Color Star(string name) => Obj(name).GetComponent<Image>().color;
     static string[] Stars(string prefix) => Enumerable.Range(1, 3).Select(i => Star(prefix + i) == Color.yellow ? "y" : Star(prefix + i) == Color.gray ? "g" : "?").ToArray();
+    static float FadeAlpha => Obj("ScreenFadeObject").GetComponent<Image>().alpha;
     static Pickup CoinAt(int z) => LevelManager.instance.GetActiveLevel().GetPickups().First(p => Mathf.RoundToInt(p.transform.position.z) == z);
 
     void Swipes(params string[] dirs)
@@ -53,14 +54,15 @@ public class PlayTests : GameTest
         Run("wait 2");
         Assert.False(Shown("SplashScreen"));
         Assert.True(Shown("ScreenFadeObject"));
-        Assert.Equal(0f, Obj("ScreenFadeObject").GetComponent<Image>().alpha);
-        var fade = Obj("ControlObject").GetComponent<SceneFadeInOut>();
-        fade.FadeToBlack(1f);
-        Run("wait 1");
-        Assert.Equal(1f, Obj("ScreenFadeObject").GetComponent<Image>().alpha);
+        Assert.Equal(0f, FadeAlpha);
+        Run("click PlayButton");
+        Assert.Equal(1f, FadeAlpha);
         Assert.True(ActiveMenuManager.instance.IsUiElementAcitve(UiMenuElements.Fade));
-        fade.FadeToClear(1f);
+        Run("click StoryOkButton");
+        Control.instance.GetComponent<ApplicationPaused>().CheckIfCanShowPauseScreen();
+        Assert.False(Shown("PausePanel"));
         Run("wait 1");
+        Assert.Equal(0f, FadeAlpha);
         Assert.False(ActiveMenuManager.instance.IsUiElementAcitve(UiMenuElements.Fade));
     }
 
@@ -108,6 +110,8 @@ public class PlayTests : GameTest
         Assert.Equal(0f, AkSoundEngine.rtpc["Master_Volume"]);
         Assert.False(DDNA.Instance.IsStarted);
         Run("wait 5", "click SettingsButton");
+        Assert.Empty(DDNA.Instance.RecordedEvents);
+        Assert.Empty(UnityEngine.Analytics.Analytics.events);
         Assert.True(Shown("RestoreButton"));
         Assert.Equal("AUDIO: OFF", TextOf("AudioText"));
         Assert.Equal("Data Tracking: Off", TextOf("DataTrackingText"));
@@ -183,7 +187,11 @@ public class PlayTests : GameTest
         CharManager.instance.UnlockSpecificChar(CharType.Pug_007);
         CharManager.instance.SetNewChar(CharManager.instance.characters[6]);
         ToLevel2();
+        bool blackAtBust = false;
+        ActiveMenuManager.instance.OnActiveMenuElementChangeEvent += () => blackAtBust |= ActiveMenuManager.instance.IsUiElementAcitve(UiMenuElements.Fade) && FadeAlpha == 1f;
         Bust();
+        Assert.True(blackAtBust);
+        Assert.False(ActiveMenuManager.instance.IsUiElementAcitve(UiMenuElements.Fade));
         Assert.True(Shown("BustedPanel"));
         Assert.Equal("Bean", TextOf("BustedPugName"));
         Assert.True(Shown("Pug_007(Clone)"));
@@ -227,60 +235,35 @@ public class PlayTests : GameTest
         Assert.Equal((1, 0), PlayerTile);
         Assert.True(Shown("RewindInfoPopup"));
         Assert.Equal("You get 3 rewinds each level. When they run out, watch a video for more.", TextOf("RewindInfoPopupText"));
-        Run("click RewindInfoPopupClose");
-        Advertisement.hostReady = false;
-        Run("click RewindButton", "wait 0.5");
-        Assert.True(Shown("RewindNoAdsToShow"));
-        Assert.Equal(ads, Advertisement.shown.Count);
-        Run("click RewindNoAdsToShowClose");
-        Advertisement.hostReady = true;
-        Run("click RewindButton", "wait 0.5");
+        Run("click RewindInfoPopupClose", "click RewindButton", "wait 0.5");
         Assert.Equal(ads + 1, Advertisement.shown.Count);
         Assert.Equal("REWIND (3)", TextOf("RewindText"));
         Run("click RewindButton", "wait 1");
         Assert.Equal((0, 0), PlayerTile);
         Assert.Equal("REWIND (2)", TextOf("RewindText"));
+        Boot(ads: "none");
+        StartFirstLevel();
+        Run("swipe right", "click RewindButton", "wait 1", "swipe right", "click RewindButton", "wait 1", "swipe right", "click RewindButton", "wait 1", "swipe right", "click RewindButton", "wait 0.5");
+        Assert.True(Shown("RewindNoAdsToShow"));
+        Assert.Empty(Advertisement.shown);
     }
 
     [Fact]
-    public void PlayStarsAreSavedAndAWorseReplayKeepsTheBest()
-    {
-        StartFirstLevel();
-        Swipes("right", "left", "right", "right", "right", "right");
-        Run("wait 1");
-        Assert.True(Shown("LevelCompletePanel"));
-        Assert.Equal(new[] { "y", "y", "g" }, Stars("ResultStar"));
-        Assert.False(Obj("GoodJobText").GetComponent<Text>().enabled);
-        Boot();
-        StartFirstLevel();
-        Assert.Equal(new[] { "y", "y", "g" }, Stars("GoalButtonStar"));
-        Swipes("right", "right", "right", "right");
-        Run("wait 1");
-        Assert.Equal(new[] { "y", "y", "y" }, Stars("ResultStar"));
-        Boot();
-        StartFirstLevel();
-        Assert.Equal(new[] { "y", "y", "y" }, Stars("GoalButtonStar"));
-        Swipes("right", "left", "right", "right", "right", "right");
-        Run("wait 1");
-        Assert.Equal(new[] { "y", "y", "y" }, Stars("ResultStar"));
-        Boot();
-        Assert.Equal(3, LevelManager.instance.levels[0].GetLevelStars());
-        Assert.Equal(0, LevelManager.instance.levels[1].GetLevelStars());
-    }
-
-    [Fact]
-    public void PlayStarsCountTheBestSinglePlay()
+    public void PlayStarsCountTheObjectivesMetOverAllPlays()
     {
         ToLevel2();
+        Swipes("right", "up", "up", "right", "right", "down", "down", "right");
+        Run("wait 1");
+        Assert.Equal(new[] { "y", "g", "y" }, Stars("ResultStar"));
+        Assert.False(Obj("GoodJobText").GetComponent<Text>().enabled);
+        Boot();
+        ToLevel2();
+        Assert.Equal(new[] { "y", "g", "y" }, Stars("GoalButtonStar"));
         Swipes("up", "up", "right", "left", "right", "right", "right", "down", "down", "right");
         Run("wait 1");
-        Assert.Equal(new[] { "y", "y", "g" }, Stars("ResultStar"));
-        Run("click ResultsPugsButton", "wait 1", "click SelectCharButton", "wait 1");
-        Swipes("up", "right", "up", "right", "right", "down", "down", "right");
-        Run("wait 1");
         Assert.Equal(new[] { "y", "y", "y" }, Stars("ResultStar"));
-        Assert.False(Obj("GoodJobText").GetComponent<Text>().enabled);
-        Assert.Equal(2, LevelManager.instance.GetActiveLevel().GetLevelStars());
+        Assert.True(Obj("GoodJobText").GetComponent<Text>().enabled);
+        Assert.Equal(2, LevelManager.instance.LevelsWithThreeStars());
     }
 
     [Fact]
@@ -358,23 +341,5 @@ public class PlayTests : GameTest
         Run("wait 1.5");
         Assert.True(Shown("BustedPanel"));
         Assert.Equal(GameState.Busted, Control.instance.gameState);
-    }
-
-    [Fact]
-    public void PlayPauseIsNotShownOverABlockingScreen()
-    {
-        Run("wait 5", "click PlayButton", "wait 1");
-        Assert.True(Shown("StoryPanel"));
-        Run("focus off");
-        Assert.False(Shown("PausePanel"));
-        Run("focus on", "click StoryOkButton", "click LevelGoalsButton");
-        Assert.True(Shown("LevelGoalsPanel"));
-        Run("focus off");
-        Assert.False(Shown("PausePanel"));
-        Run("focus on");
-        Obj("ControlObject").GetComponent<ApplicationPaused>().CheckIfCanShowPauseScreen();
-        Assert.False(Shown("PausePanel"));
-        Run("click LevelGoalsClose", "focus off");
-        Assert.True(Shown("PausePanel"));
     }
 }

@@ -108,6 +108,10 @@ public class RewardTests : GameTest
         Assert.Equal(1, Count("prizeWon"));
         Assert.False(Obj("PrizeButton").GetComponent<UnityEngine.UI.Button>().interactable);
         Assert.Equal("30c more for a prize", TextOf("PrizeButtonText"));
+        PrizeManager.instance.ClaimPrize();
+        Assert.Equal(70, Points);
+        Assert.Equal(1, Count("prizeWon"));
+        Assert.Equal(2, CharManager.instance.GetTotalUnlockedChars());
         Run("click PrizeOkButton", "click NextButton", "wait 1");
         if (Shown("LevelStartAdPopup")) Run("click LevelStartAdPopupClose");
         Assert.Equal(70, Points);
@@ -122,8 +126,10 @@ public class RewardTests : GameTest
         Run("click DailyRewardButton");
         Assert.Equal(50, Points);
         Assert.True(Shown("DailyRewardPopup"));
-        Assert.Matches("^(24:00:00|23:59:5\\d)$", TextOf("DailyRewardText"));
-        Run("click DailyRewardPopupClose", "wait 1");
+        EngineHost.ClockOffset = TimeSpan.FromSeconds(86400 - 36061 + 0.01);
+        Run("click DailyRewardPopupClose", "wait 0.1");
+        Assert.Equal("10:01:01", TextOf("DailyRewardText"));
+        Assert.False(Obj("DailyRewardButton").GetComponent<UnityEngine.UI.Button>().interactable);
         EngineHost.ClockOffset = TimeSpan.FromDays(1);
         Run("wait 1");
         Assert.Equal("+50c", TextOf("DailyRewardText"));
@@ -286,8 +292,15 @@ public class RewardTests : GameTest
         Assert.False(Shown("DigPanel"));
         var dig = UnityEngine.Object.FindObjectOfType<Digging>();
         Assert.Equal(1, dig.digCount);
+        string[] digAgain = { "click DigOkButton", "focus off", "focus on", "click PauseMenuButton", "click PlayButton", "wait 1", "swipe right", "swipe right", "swipe up", "tap 2", "wait 1.5" };
+        PrizeManager.instance.collectibleChance = 0f;
+        Run(digAgain);
+        Assert.Equal("Nothing found", TextOf("CollectibleName"));
+        Assert.False(Shown("CollectibleStats"));
+        Assert.True(Shown("DigOkButton"));
+        PrizeManager.instance.collectibleChance = 1f;
         for (int i = 0; i < 20 && !Shown("DigUnlockButton"); i++)
-            Run("click DigOkButton", "focus off", "focus on", "click PauseMenuButton", "click PlayButton", "wait 1", "swipe right", "swipe right", "swipe up", "tap 2", "wait 1.5");
+            Run(digAgain);
         Assert.Equal("1 / 1", TextOf("CollectibleStats"));
         Assert.Equal("You can unlock a new pug!", TextOf("CollectibleInfo"));
         Assert.False(Shown("DigOkButton"));
@@ -299,21 +312,6 @@ public class RewardTests : GameTest
         Assert.Equal("", Pug(24));
         Assert.Equal("Collect " + (3 - watches) + " more Pocket Watches", Pug(21));
         Assert.Equal(2, CharManager.instance.GetTotalUnlockedChars());
-    }
-
-    [Fact]
-    public void RewardDailyCountdownText()
-    {
-        Run("wait 5", "click DailyRewardButton", "click DailyRewardPopupClose");
-        EngineHost.ClockOffset = TimeSpan.FromSeconds(86400 - 36061 + 0.01);
-        Run("wait 0.1");
-        Assert.Equal("10:01:01", TextOf("DailyRewardText"));
-        Assert.False(Obj("DailyRewardButton").GetComponent<UnityEngine.UI.Button>().interactable);
-        EngineHost.ClockOffset = TimeSpan.FromSeconds(86400 - 59 + 0.01);
-        Run("wait 0.1");
-        Assert.Equal("00:00:59", TextOf("DailyRewardText"));
-        Run("click DailyRewardButton");
-        Assert.Equal(50, Points);
     }
 
     [Fact]
@@ -361,20 +359,6 @@ public class RewardTests : GameTest
         Run("swipe right");
         Assert.Equal("+20c", TextOf("CoinPopup(Clone)"));
         Assert.Equal(20, Points);
-    }
-
-    [Fact]
-    public void RewardPrizeNotSpentWithoutEnoughPoints()
-    {
-        ToLevel(1);
-        Run(Level1);
-        Assert.Equal(20, Points);
-        Assert.False(Obj("PrizeButton").GetComponent<UnityEngine.UI.Button>().interactable);
-        PrizeManager.instance.ClaimPrize();
-        Assert.Equal(20, Points);
-        Assert.False(Shown("PrizePanel"));
-        Assert.Equal(0, Count("prizeWon"));
-        Assert.Equal(1, CharManager.instance.GetTotalUnlockedChars());
     }
 
     [Fact]

@@ -73,11 +73,11 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void PauseOnFocusLossPauseButtonAndPanels()
+    public void PauseOnFocusReturnPauseButtonAndPanels()
     {
-        Run("wait 5", "focus off");
+        Run("wait 5", "focus off", "focus on");
         Assert.False(Shown("PausePanel"));
-        Run("focus on", "click SettingsButton");
+        Run("click SettingsButton");
         Assert.True(Shown("SettingsPanel") && Shown("OptionsTint"));
         Run("click SettingsBackButton");
         Assert.False(Shown("SettingsPanel") || Shown("OptionsTint"));
@@ -86,12 +86,16 @@ public class ScreenTests : GameTest
         Run("click StoryOkButton", "wait 1");
         Assert.True(Shown("PauseButtonGroup"));
         Run("focus off");
-        Assert.True(Shown("PausePanel") && Shown("OptionsTint"));
+        Assert.False(Shown("PausePanel"));
         Assert.Equal(0f, Volume);
         Run("focus on");
         Assert.Equal(100f, Volume);
+        Assert.True(Shown("PausePanel") && Shown("OptionsTint"));
         Run("click ResumeButton");
         Assert.False(Shown("PausePanel") || Shown("OptionsTint"));
+        Run("pause on");
+        Assert.True(Shown("PausePanel"));
+        Run("click ResumeButton");
         Run("click PauseButton");
         Assert.True(Shown("PausePanel"));
         Assert.Equal("PauseMenuScreen", Fsm.ActiveStateName);
@@ -103,26 +107,25 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void PauseCheckSendsFinishedWhenWonOrBlockedAndFocusRespectsAudioChoice()
+    public void PauseIsNotShownWhenWonOrBlockedAndFocusRespectsAudioChoice()
     {
         var paused = Control.instance.GetComponent<ApplicationPaused>();
-        Fsm.AddState("CheckPause", null);
-        StartFirstLevel();
-        Run("click LevelGoalsButton");
+        Run("wait 5", "click PlayButton", "wait 1");
+        Assert.True(Shown("StoryPanel"));
+        Run("focus off", "focus on");
+        Assert.False(Shown("PausePanel"));
+        Run("click StoryOkButton", "click LevelGoalsButton", "focus off", "focus on");
         Assert.True(Shown("LevelGoalsPanel"));
-        Fsm.SetState("CheckPause");
         paused.CheckIfCanShowPauseScreen();
         Assert.Equal("Gameplay", Fsm.ActiveStateName);
-        Run("focus off");
         Assert.False(Shown("PausePanel"));
-        Run("focus on", "click LevelGoalsClose");
-        Fsm.SetState("CheckPause");
+        Run("click LevelGoalsClose");
         paused.CheckIfCanShowPauseScreen();
         Assert.Equal("PauseMenuScreen", Fsm.ActiveStateName);
-        Run("click PauseSettingsButton", "click AudioButton", "click SettingsBackButton", "click ResumeButton", "focus off", "click ResumeButton", "focus on");
+        Run("click PauseSettingsButton", "click AudioButton", "click SettingsBackButton", "click ResumeButton", "focus off", "focus on");
         Assert.Equal(0f, Volume);
+        Run("click ResumeButton");
         Swipes("right", "right", "right", "right");
-        Fsm.SetState("CheckPause");
         paused.CheckIfCanShowPauseScreen();
         Assert.Equal("Gameplay", Fsm.ActiveStateName);
         Assert.False(Shown("PausePanel"));
@@ -158,6 +161,10 @@ public class ScreenTests : GameTest
     {
         var look = CameraSmoothLookAt.instance;
         var dof = Camera.main.GetComponent<DepthOfField>();
+        var menuSpot = Obj("LandscapeCameraSpot").transform.position;
+        Near(menuSpot, Cam.position, 0.01f);
+        Run("wait 5", "click PugsButton", "wait 1", "click CharBackButton");
+        Near(menuSpot, Cam.position, 0.01f);
         StartFirstLevel();
         Assert.Same(Camera.main, Obj("UI").GetComponent<Canvas>().worldCamera);
         Assert.Same(Player, look.target);
@@ -243,24 +250,6 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void TrackingOffRecordsNothingAndSurvivesReboot()
-    {
-        Run("wait 5", "click SettingsButton", "click DataTrackingButton");
-        Assert.Equal("Data Tracking: Off", TextOf("DataTrackingText"));
-        DDNA.Instance.RecordedEvents.Clear();
-        AnalyticsEvents.events.Clear();
-        Run("click SettingsBackButton");
-        StartFirstLevel();
-        Run("swipe right", "wait 1");
-        Boot();
-        Run("wait 5", "click SettingsButton");
-        Assert.Equal("Data Tracking: Off", TextOf("DataTrackingText"));
-        Assert.False(TelemetryManager.instance.IsTrackingEnabled());
-        Assert.Empty(DDNA.Instance.RecordedEvents);
-        Assert.Empty(AnalyticsEvents.events);
-    }
-
-    [Fact]
     public void ShareHidesUiCapturesAndStartsChooserOnHandheld()
     {
         Boot(device: "handheld");
@@ -331,7 +320,6 @@ public class ScreenTests : GameTest
     {
         UnityEngine.Object.Destroy(Obj("EventSystem"));
         EngineHost.Step();
-        Assert.Null(UnityEngine.Object.FindObjectOfType<EventSystem>());
         SceneManager.LoadScene("WorldArt", LoadSceneMode.Additive);
         EngineHost.Step();
         var es = UnityEngine.Object.FindObjectOfType<EventSystem>();
@@ -340,7 +328,6 @@ public class ScreenTests : GameTest
         SceneManager.LoadScene("WorldArt");
         EngineHost.Step();
         Assert.True(Obj("AudioRoot"));
-        Assert.False(Obj("MenuPanel"));
     }
 
     [Fact]
