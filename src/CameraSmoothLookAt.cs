@@ -177,7 +177,7 @@ public class CameraSmoothLookAt : MonoBehaviour
 	{
 		UseTargetNearOffset = false;
 		forceFarCameraOffset = false;
-		targetPositionOffset.z = targetPositionOffset.z * -1;
+		targetPositionOffset.z = -Mathf.Abs(targetPositionOffset.z);
 		transform.position += targetPositionOffset;
 		updatingTargetPositionOffset = targetPositionOffset;
 		offsetCamToPlayerFloatingValue = offsetCamToPlayerBaseValue;

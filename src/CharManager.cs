@@ -54,12 +54,11 @@ public class CharManager : MonoBehaviour
 		{
 			//if it is, load which character will be active
 			indexOfCurrentlySelectedChar = ES2.Load<int>(DataStore.GetBaseIdentifier(SaveId.CurrentCharachter));
-			// Only indices below characters.Count are checked for a locked character. Larger saved
-			// values are kept as loaded.
-			if(indexOfCurrentlySelectedChar < characters.Count && !characters[indexOfCurrentlySelectedChar].IsUnlocked())
+			// A saved index outside the list, or a locked character, falls back to the default character.
+			if(indexOfCurrentlySelectedChar < 0 || indexOfCurrentlySelectedChar >= characters.Count || !characters[indexOfCurrentlySelectedChar].IsUnlocked())
 			{
 				//send them to the default character
-				indexOfCurrentlySelectedChar = (int)CharType.Pug_007;
+				indexOfCurrentlySelectedChar = GetIndexForChar(CharType.Pug_007);
 			}
 		}
 		//no had a save, start back at default, which is just the first char in our list
@@ -278,17 +277,17 @@ public class CharManager : MonoBehaviour
 		return countOfUnlockedChars;
 	}
 	
-	//here we are just going through our list of chars and seeing if they are all in their locked state, of so return true
+	//here we are just going through our list of chars and seeing if any of them is in its unlocked state, if so return true
 	public bool HasAnyCharBeenUnlocked()
 	{
 		for(int i = 0; i < characters.Count; i++)
 		{
 			if(characters[i].IsUnlocked())
 			{
-				return false;
+				return true;
 			}
 		}
-		return true;
+		return false;
 	}
 	
 	public void UnlockSpecificChar(CharType theChar)

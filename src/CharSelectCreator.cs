@@ -749,7 +749,7 @@ public class CharSelectCreator : MonoBehaviour {
 			CharManager.instance.PlayInGameMusicForActiveChar();
 		}
 		// If we have swapped peeps then theres a boom as well!
-		if(LevelManager.instance.HasPlayerReachedGoalTile() && !hackyDidWePickAChar)
+		if(LevelManager.instance && LevelManager.instance.HasPlayerReachedGoalTile() && !hackyDidWePickAChar)
 		{
 			AkSoundEngine.PostEvent(3884663467u,this.gameObject);
 		}

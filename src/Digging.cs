@@ -64,6 +64,10 @@ public class Digging : MonoBehaviour {
         }
     }
 
+    void OnDestroy() {
+        Lean.LeanTouch.OnFingerTap -= OnFingerTap;
+    }
+
     void Update () {
         if (Input.GetButtonDown("ControllerDigButton")) {
             OnDigButton();

@@ -27,8 +27,8 @@ public class GoalTilePugPlacer : MonoBehaviour
 	bool camperSetup = false;
 
 	/// <summary>
-	/// Filled once on the first camper setup; the loop over spawn points reads it by position, so
-	/// it needs at least as many entries as pugSpawnLocations.
+	/// Filled once on the first camper setup; the loop over spawn points reads it by position and
+	/// stops at whichever list is shorter.
 	/// </summary>
 	List<int> suitablePugs = new List<int>();  // list of index to pugs that are suitable for the party bus
 
@@ -54,10 +54,9 @@ public class GoalTilePugPlacer : MonoBehaviour
 
 	public static void ShuffleArray(List <int> list)
 	{
-		// Random.Range(0, i) with ints never returns i, so an element is never left in place by
-		// its own step; with 3 entries, index 2 swaps with 0 or 1.
+		// Random.Range with ints excludes its max, so i + 1 lets an element stay in place.
 		for (int i = list.Count-1; i > 0; i--) {
-			int j = Random.Range(0, i);
+			int j = Random.Range(0, i + 1);
 			int aux = list[i];
 			list[i] = list[j];
 			list[j] = aux;
@@ -132,7 +131,7 @@ public class GoalTilePugPlacer : MonoBehaviour
 			ShuffleArray (suitablePugs);
 			
 			// One pug per spawn point, taken in shuffled order from suitablePugs.
-			for (int i = 0; i < pugSpawnLocations.Count; ++i) {
+			for (int i = 0; i < pugSpawnLocations.Count && i < suitablePugs.Count; ++i) {
 				pug = LeanPool.Spawn (CharManager.instance.characters [this.suitablePugs [i]].charPrefab, pugSpawnLocations [i].transform.position, pugSpawnLocations [i].transform.rotation) as GameObject;
 				if (pug) {
 					pug.GetComponent<BaseUnit> ().enabled = false;

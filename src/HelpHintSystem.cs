@@ -75,8 +75,8 @@ public class HelpHintSystem : MonoBehaviour
 			}
 
 			// Finds the panel under the object named "UI" by the exact child name; if "UI" is
-			// absent, Find returns null and the next call throws before the null check.
-			hintPanel = GameObject.Find("UI").transform.FindChild("HelpHintanel").gameObject;
+			// absent, Find returns null and the next call throws.
+			hintPanel = GameObject.Find("UI").transform.FindChild("HelpHintanel")?.gameObject;
 			
 			if(hintPanel == null)
 			{

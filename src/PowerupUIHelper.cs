@@ -67,7 +67,7 @@ public class PowerupUiHelper : MonoBehaviour
         if (!UnitManager.instance.DoesPlayerUnitLogicExist())
             return;
 
-        // Every branch uses the plural key; only the count differs.
+        // The singular key is used for one remaining move outside an undo.
         if (UnitManager.instance.GetPlayerUnitLogic().TurnsRemaining() > 1)
         {
             movesTextElement.text = I2.Loc.ScriptLocalization.Get("MovesTakenStringPlural").Replace("{[MOVES]}", UnitManager.instance.GetPlayerUnitLogic().TurnsRemaining().ToString());
@@ -76,7 +76,7 @@ public class PowerupUiHelper : MonoBehaviour
         {
 			if(!UnitManager.instance.isUndoInProgress)
 			{
-				movesTextElement.text = I2.Loc.ScriptLocalization.Get("MovesTakenStringPlural").Replace("{[MOVES]}", UnitManager.instance.GetPlayerUnitLogic().TurnsRemaining().ToString());
+				movesTextElement.text = I2.Loc.ScriptLocalization.Get("MovesTakenString").Replace("{[MOVES]}", UnitManager.instance.GetPlayerUnitLogic().TurnsRemaining().ToString());
 			}
 			else
 			{

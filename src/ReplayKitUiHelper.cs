@@ -40,9 +40,6 @@ public class ReplayKitUiHelper : MonoBehaviour
         Rarebyte.REK.UnityReplayKit.Instance.Discarded += () => { Debug.Log("PartyPugsRPK: Recording Discarded"); };
         Rarebyte.REK.UnityReplayKit.Instance.PreviewCompleted += () =>    { Debug.Log("PartyPugsRPK: PreviewCompleted");    }; 
 
-        Rarebyte.REK.UnityReplayKit.Instance.StartFailed += delegate (UnityReplayKit.ReplayKitError error) { OnRecordingStopped(error); };
-        Rarebyte.REK.UnityReplayKit.Instance.StopFailed += delegate (UnityReplayKit.ReplayKitError error) { OnRecordingStopped(error); }; 
-
         // Adding callback methods for broadcast status events
         Rarebyte.REK.UnityReplayKit.Instance.BroadcastServiceSelected += () => { OnBroadcastingServiceSelected(); };
         Rarebyte.REK.UnityReplayKit.Instance.BroadcastStarted += () => { OnBroadcastingStarted(); };

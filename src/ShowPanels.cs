@@ -17,15 +17,15 @@ public class ShowPanels : MonoBehaviour {
 	{
 		//Enable the game object optionsPanel
 		optionsPanel.SetActive(true);
-		// optionsTint is shared with the pause panel. Hiding either panel also hides the tint,
-		// even while the other panel is still open.
+		// optionsTint is shared with the pause panel; hiding the options keeps it while the pause
+		// panel is still open.
 		optionsTint.SetActive(true);
 	}
 
     public void HideOptionsPanel()
     {
         optionsPanel.SetActive(false);
-        optionsTint.SetActive(false);
+        optionsTint.SetActive(pausePanel.activeSelf);
     }
 	public void ShowMenu()
 	{

@@ -29,7 +29,6 @@ public class StoryScreenHelper : MonoBehaviour {
             return;
         }
 
-        EventSystem.current.SetSelectedGameObject(defaultSelectedButton);
         hasBeenShownBefore = false;
 
         if (ES2.Exists(GetSaveString()))
@@ -41,6 +40,7 @@ public class StoryScreenHelper : MonoBehaviour {
         {
             // Marked as seen before showing, so closing or quitting early still counts as shown.
             ES2.Save(true, GetSaveString());
+            EventSystem.current.SetSelectedGameObject(defaultSelectedButton);
 
             // The page index is zero-based but the title shows it one-based, e.g. page 0 of 5
             // reads "1/5".

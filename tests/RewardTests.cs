@@ -74,7 +74,10 @@ public class RewardTests : GameTest
         Run("swipe up", "wait 1");
         Assert.Equal("Double tap to dig!", TextOf("DigHintText"));
         Assert.True(Shown("DigHint"));
+        UnityEngine.Object.Instantiate(Obj("Digging"));
+        UnityEngine.Object.Destroy(Obj("Digging"));
         Run("tap 2", "wait 0.5");
+        Assert.Single(AkSoundEngine.posted, "445985471");
         Assert.True(Obj("FX_Digging_Sand").GetComponent<ParticleSystem>().isPlaying);
         Assert.False(Shown("DigPanel"));
         Run("wait 1");
@@ -154,12 +157,14 @@ public class RewardTests : GameTest
         StartFirstLevel();
         Run("swipe right", "focus off", "focus on", "click PausePugsButton", "wait 1");
         Assert.True(Shown("CharSelectPanel"));
+        Assert.Single(AkSoundEngine.posted, "Pug_001");
         Assert.All(CharManager.instance.characters, c => Assert.NotNull(c.charGameObject));
         Assert.Equal("1 / 50", TextOf("UnlockedPugsTotal"));
         Assert.Equal("Biscuit", TextOf("PugName"));
         Assert.True(Shown("SelectCharButton"));
         Run("drag CharScroll -100");
         Assert.Equal("Pepper", TextOf("PugName"));
+        Assert.DoesNotContain("Pug_002", AkSoundEngine.posted);
         Assert.Equal("Age: 3 | Likes: long naps", TextOf("PugDetails"));
         Assert.Equal("Win this pug with a prize!", TextOf("PugRequirement"));
         Assert.Equal("$0.99", TextOf("BuyCharText"));
@@ -186,6 +191,9 @@ public class RewardTests : GameTest
         Assert.Equal(CharType.Pug_003, CharManager.instance.GetActiveChar().character);
         StartFirstLevel();
         Assert.Same(CharManager.instance.characters[2].charPrefab, UnitManager.instance.playerUnitPrefab);
+        ES2.Save(50, DataStore.GetBaseIdentifier(SaveId.CurrentCharachter));
+        Boot();
+        Assert.Equal(CharType.Pug_007, CharManager.instance.GetActiveChar().character);
     }
 
     [Fact]

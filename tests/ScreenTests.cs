@@ -142,6 +142,12 @@ public class ScreenTests : GameTest
         Assert.DoesNotContain("GoalPugPug_001(Clone)", van);
         Assert.DoesNotContain("GoalPugPug_039(Clone)", van);
         Assert.NotEqual(new[] { "GoalPugPug_002(Clone)", "GoalPugPug_003(Clone)", "GoalPugPug_004(Clone)" }, van);
+        var placer = new GameObject("Placer").AddComponent<GoalTilePugPlacer>();
+        placer.camperVan = new GameObject("Van");
+        placer.pugCastle = new GameObject("Castle");
+        placer.pugSpawnLocations.AddRange(CharManager.instance.characters.Select(c => new GameObject("Spot").transform));
+        EngineHost.Step();
+        Assert.Equal(48, placer.pugs.Count);
         Select(CharType.Pug_001, CharType.Pug_037);
         Assert.Equal(CharType.Pug_037, CharManager.instance.GetActiveChar().character);
         Assert.False(Shown("CamperVan"));
