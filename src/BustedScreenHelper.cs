@@ -37,7 +37,7 @@ public class BustedScreenHelper : MonoBehaviour
     {
         // Any change in the active menu set re-checks whether the spawned character should be
         // visible.
-        ActiveMenuManager.instance.OnActiveMenuElementChangeEvent += new ActiveMenuManager.OnActiveMenuElementsChangeEvent(ScreensUpdated);    
+        ActiveMenuManager.instance.OnActiveMenuElementChangeEvent += ScreensUpdated;    
     }
 
     void OnEnable()

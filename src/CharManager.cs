@@ -15,19 +15,7 @@ public class CharManager : MonoBehaviour
 	private List<CharacterObject> unlockedChars = new List<CharacterObject>();
 	public static CharManager instance; 
 	public bool wantsToBuyHintPug = false;
-	private OnNewCharSet ev;
-
-	public event OnNewCharSet OnNewCharSetEvent
-	{
-		add
-		{
-			ev += value;
-		}
-		remove
-		{
-			ev -= value;
-		}
-	}
+	public event OnNewCharSet OnNewCharSetEvent;
 	
 	/// <summary>
 	/// Singleton. A duplicate is destroyed, but its character setup still runs before the destroy
@@ -458,9 +446,9 @@ public class CharManager : MonoBehaviour
 		//so prefabs were causing all kinds of bugs here because we dynamically populating the unity manager, so in the future we should just have the array always be pre populated so we don't need to keep track when doing outside of playing the game stuff, it's a nightmare.
 		UnitManager.instance.UpdatePlayerUnitPrefab(characters[GetIndexForCharObject(newChar)].charPrefab);
 		// Listeners are raised after the prefab is updated, so they see the new character.
-		if(ev != null)
+		if(OnNewCharSetEvent != null)
 		{
-			ev();
+			OnNewCharSetEvent();
 		}
 	}
 

@@ -14,7 +14,7 @@ public class DigUiHelp : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        Control.instance.OnLevelStartedEvent += new Control.OnLevelStarted(OnLevelStarted);
+        Control.instance.OnLevelStartedEvent += OnLevelStarted;
         root.SetActive(false);
     }
 	

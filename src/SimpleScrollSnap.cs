@@ -25,16 +25,7 @@ public class SimpleScrollSnap : UIBehaviour, IDragHandler, IEndDragHandler
 
     //Event raised when a new item is selected
     public delegate void OnScrollSnapItemSelected();
-    /// <summary>
-    /// A private backing delegate behind the event accessors, so outside code can subscribe but not
-    /// invoke it.
-    /// </summary>
-    private OnScrollSnapItemSelected gf;
-    public event OnScrollSnapItemSelected OnScrollSnapItemSelectedEvent
-    {
-        add { gf += value; }
-        remove { gf -= value; }
-    }
+    public event OnScrollSnapItemSelected OnScrollSnapItemSelectedEvent;
 
     // START
     protected override void Start()
@@ -110,9 +101,9 @@ public class SimpleScrollSnap : UIBehaviour, IDragHandler, IEndDragHandler
 
             SelectItem(iNearestItemIndex);
 
-            if (gf != null)
+            if (OnScrollSnapItemSelectedEvent != null)
             {
-                gf();
+                OnScrollSnapItemSelectedEvent();
             }
         }
 
