@@ -152,15 +152,15 @@ public class TelemetryManager : MonoBehaviour
 		}
 		else if (instance != this)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		playerWantsTelemetryEnabled = true;
 		telemetryIsEnabled = false;
 		// When nothing has been saved yet, tracking defaults to on. A saved false keeps the SDK
 		// from starting at all.
-		if (ES2.Exists(DataStore.GetBaseIdentifier(SaveId.GameData) + "TelemEnabled"))
+		if (ES2.Exists(DataStore.GetBaseIdentifier(SaveId.GameData) + gameTelemEnabled))
 		{
-			playerWantsTelemetryEnabled = ES2.Load<bool>(DataStore.GetBaseIdentifier(SaveId.GameData) + "TelemEnabled");
+			playerWantsTelemetryEnabled = ES2.Load<bool>(DataStore.GetBaseIdentifier(SaveId.GameData) + gameTelemEnabled);
 		}
 		if (playerWantsTelemetryEnabled)
 		{
@@ -173,12 +173,12 @@ public class TelemetryManager : MonoBehaviour
 		countOfGameBoot = 0;
 		// On the very first launch no key exists, so 0 is stored. Each later launch loads the
 		// stored count and adds one, giving 1 on the second launch and 2 on the third.
-		if (ES2.Exists(DataStore.GetBaseIdentifier(SaveId.GameData) + "GameBootTotals"))
+		if (ES2.Exists(DataStore.GetBaseIdentifier(SaveId.GameData) + gameBootId))
 		{
-			countOfGameBoot = ES2.Load<int>(DataStore.GetBaseIdentifier(SaveId.GameData) + "GameBootTotals");
+			countOfGameBoot = ES2.Load<int>(DataStore.GetBaseIdentifier(SaveId.GameData) + gameBootId);
 			countOfGameBoot++;
 		}
-		ES2.Save(countOfGameBoot, DataStore.GetBaseIdentifier(SaveId.GameData) + "GameBootTotals");
+		ES2.Save(countOfGameBoot, DataStore.GetBaseIdentifier(SaveId.GameData) + gameBootId);
 	}
 
 	/// <summary>
@@ -190,7 +190,7 @@ public class TelemetryManager : MonoBehaviour
 		if (!playerWantsTelemetryEnabled)
 		{
 			playerWantsTelemetryEnabled = true;
-			ES2.Save(playerWantsTelemetryEnabled, DataStore.GetBaseIdentifier(SaveId.GameData) + "TelemEnabled");
+			ES2.Save(playerWantsTelemetryEnabled, DataStore.GetBaseIdentifier(SaveId.GameData) + gameTelemEnabled);
 			EnableTracking();
 		}
 	}
@@ -200,7 +200,7 @@ public class TelemetryManager : MonoBehaviour
 		if (playerWantsTelemetryEnabled)
 		{
 			playerWantsTelemetryEnabled = false;
-			ES2.Save(playerWantsTelemetryEnabled, DataStore.GetBaseIdentifier(SaveId.GameData) + "TelemEnabled");
+			ES2.Save(playerWantsTelemetryEnabled, DataStore.GetBaseIdentifier(SaveId.GameData) + gameTelemEnabled);
 			DisableTracking();
 		}
 	}
@@ -214,11 +214,11 @@ public class TelemetryManager : MonoBehaviour
 		if (!telemetryIsEnabled)
 		{
 			telemetryIsEnabled = true;
-			DDNA.Instance.ClientVersion = Application.version.ToString() + " " + Control.instance.bundleBuild.ToString();
+			DDNA.Instance.ClientVersion = Application.version + " " + Control.instance.bundleBuild.ToString();
 			DDNA.Instance.StartSDK("YOUR_ENVIRONMENT_KEY", "http://collect-placeholder.example/collect/api", "http://engage-placeholder.example");
-			DDNA.Instance.ClientVersion = Application.version.ToString() + " " + Control.instance.bundleBuild.ToString();
+			DDNA.Instance.ClientVersion = Application.version + " " + Control.instance.bundleBuild.ToString();
 			DDNA.Instance.SetLoggingLevel(DeltaDNA.Logger.Level.DEBUG);
-			UnityEngine.Debug.Log("Tracking Enabled");
+			Debug.Log("Tracking Enabled");
 		}
 	}
 
@@ -236,7 +236,7 @@ public class TelemetryManager : MonoBehaviour
 		{
 			telemetryIsEnabled = false;
 			DDNA.Instance.StopSDK();
-			UnityEngine.Debug.Log("Tracking Disabled");
+			Debug.Log("Tracking Disabled");
 		}
 	}
 
@@ -261,7 +261,7 @@ public class TelemetryManager : MonoBehaviour
 		}
 		telemData.Add(TelemetryFeildNames.gameBoots.ToString(), countOfGameBoot.ToString());
 		telemData.Add(TelemetryFeildNames.timeSinceGameBoot.ToString(), Time.time.ToString());
-		telemData.Add(TelemetryFeildNames.verstion.ToString(), Application.version.ToString());
+		telemData.Add(TelemetryFeildNames.verstion.ToString(), Application.version);
 		telemData.Add(TelemetryFeildNames.bundleVerstion.ToString(), Control.instance.bundleBuild.ToString());
 		try
 		{
@@ -273,8 +273,8 @@ public class TelemetryManager : MonoBehaviour
 		}
 		catch (Exception ex)
 		{
-			UnityEngine.Debug.Log("ProcessTelemetryEvent: Error when trying to send unity data");
-			UnityEngine.Debug.LogException(ex, this);
+			Debug.Log("ProcessTelemetryEvent: Error when trying to send unity data");
+			Debug.LogException(ex, this);
 		}
 		try
 		{
@@ -290,31 +290,31 @@ public class TelemetryManager : MonoBehaviour
 				bool isMissionEvent = telemEvent == TelemetryEvent.missionStarted || telemEvent == TelemetryEvent.missionCompleted || telemEvent == TelemetryEvent.missionFailed;
 				if ((telemEvent == TelemetryEvent.adRequest || telemEvent == TelemetryEvent.adShow) && item.Value.GetType().Equals(typeof(int)))
 				{
-					gameEvent.AddParam(item.Key.ToString(), item.Value);
+					gameEvent.AddParam(item.Key, item.Value);
 				}
 				else if (isMissionEvent && item.Value.GetType().Equals(typeof(bool)))
 				{
-					gameEvent.AddParam(item.Key.ToString(), item.Value);
+					gameEvent.AddParam(item.Key, item.Value);
 				}
 				else if (telemEvent == TelemetryEvent.notificationOpened && item.Value.GetType().Equals(typeof(bool)))
 				{
-					gameEvent.AddParam(item.Key.ToString(), item.Value);
+					gameEvent.AddParam(item.Key, item.Value);
 				}
 				else if (telemEvent == TelemetryEvent.itemCollected && item.Key == TelemetryFeildNames.reward.ToString())
 				{
-					gameEvent.AddParam(item.Key.ToString(), item.Value);
+					gameEvent.AddParam(item.Key, item.Value);
 				}
 				else
 				{
-					gameEvent.AddParam(item.Key.ToString(), item.Value.ToString());
+					gameEvent.AddParam(item.Key, item.Value.ToString());
 				}
 			}
 			DDNA.Instance.RecordEvent(gameEvent);
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			UnityEngine.Debug.Log("ProcessTelemetryEvent: Error when trying to send Delta DNA data");
-			UnityEngine.Debug.LogException(ex2, this);
+			Debug.Log("ProcessTelemetryEvent: Error when trying to send Delta DNA data");
+			Debug.LogException(ex, this);
 		}
 		// Both sends catch their own exceptions, so this line always runs and the shared
 		// dictionary is emptied after every event.
@@ -424,8 +424,8 @@ public class TelemetryManager : MonoBehaviour
 	{
 		if (telemData.Keys.Count != 0)
 		{
-			UnityEngine.Debug.Log("telemData.Keys = " + telemData.Keys);
-			UnityEngine.Debug.LogError("PostPointsChanged: We have more than one key!");
+			Debug.Log("telemData.Keys = " + telemData.Keys);
+			Debug.LogError("PostPointsChanged: We have more than one key!");
 			telemData.Clear();
 		}
 		telemData.Clear();
@@ -448,18 +448,18 @@ public class TelemetryManager : MonoBehaviour
 		// sooner are dropped, not queued.
 		if (Time.time > timeLastFpsEventSent + fpsEventSendInterval)
 		{
-			string empty = string.Empty;
+			string openScreens = string.Empty;
 			// This joins the open menu screens with a trailing space after each, for example
 			// "Pause Settings ". With no screens open the value is empty.
 			for (int i = 0; i < ActiveMenuManager.instance.activeMenuScreens.Count; i++)
 			{
-				empty = empty + ActiveMenuManager.instance.activeMenuScreens[i].ToString() + " ";
+				openScreens = openScreens + ActiveMenuManager.instance.activeMenuScreens[i].ToString() + " ";
 			}
 			telemData.Add(TelemetryFeildNames.averageFPS.ToString(), fps);
 			telemData.Add(TelemetryFeildNames.levelSceneName.ToString(), "scn" + LevelManager.instance.GetActiveLevelName());
 			telemData.Add(TelemetryFeildNames.levelInGameNmbr.ToString(), "lvl" + (LevelManager.instance.GetGameLevelIndexFromName(LevelManager.instance.GetActiveLevelName()) + 1));
 			telemData.Add(TelemetryFeildNames.charName.ToString(), CharManager.instance.GetActiveChar().GetCharName());
-			telemData.Add(TelemetryFeildNames.info.ToString(), empty);
+			telemData.Add(TelemetryFeildNames.info.ToString(), openScreens);
 			ProcessTelemetryEvent(TelemetryEvent.lowFPS, telemData);
 			// The timestamp is stored only after the event has been processed, even if tracking is
 			// off.
@@ -467,7 +467,7 @@ public class TelemetryManager : MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Debug.Log("PostLowFpsEvent: Disgarding event");
+			Debug.Log("PostLowFpsEvent: Disgarding event");
 		}
 	}
 
@@ -501,17 +501,17 @@ public class TelemetryManager : MonoBehaviour
 
 	/// <summary>
 	/// This builds a deltaDNA transaction and records it directly, without going through
-	/// ProcessTelemetryEvent. product is what the player spent (real currency) and product2 is what
-	/// they received (one item).
+	/// ProcessTelemetryEvent. productSpent is what the player spent (real currency) and
+	/// productReceived is what they received (one item).
 	/// </summary>
 	public void PostTransactionEvent(string itemName, string currency, int cashAmount, string transactionId)
 	{
 		telemData.Clear();
-		Product product = new Product();
-		Product product2 = new Product();
-		product2.AddItem(itemName, "PUG", 1);
-		product.SetRealCurrency(currency, cashAmount);
-		Transaction transaction = new Transaction(itemName, "PURCHASE", product, product2);
+		Product productSpent = new Product();
+		Product productReceived = new Product();
+		productReceived.AddItem(itemName, "PUG", 1);
+		productSpent.SetRealCurrency(currency, cashAmount);
+		Transaction transaction = new Transaction(itemName, "PURCHASE", productSpent, productReceived);
 		transaction.SetProductId(itemName);
 		transaction.SetTransactionId(transactionId);
 		DDNA.Instance.RecordEvent(transaction);
@@ -533,15 +533,15 @@ public class TelemetryManager : MonoBehaviour
 	public void PostItemCoinCollected(string type, int coinValue)
 	{
 		telemData.Clear();
-		IDictionary<string, object> dictionary = new Dictionary<string, object>();
+		IDictionary<string, object> reward = new Dictionary<string, object>();
 		Product product = new Product();
 		product.AddVirtualCurrency(type, "GRIND", coinValue);
-		dictionary.Add("rewardName", "Coin");
-		dictionary.Add("rewardProducts", product.AsDictionary());
+		reward.Add("rewardName", "Coin");
+		reward.Add("rewardProducts", product.AsDictionary());
 		telemData.Add(TelemetryFeildNames.missionMenuIndex.ToString(), "lvlId" + LevelPageHelper.GetMenuIndexOfActiveLevel());
 		telemData.Add(TelemetryFeildNames.levelSceneName.ToString(), "scn" + LevelManager.instance.GetActiveLevelName());
 		telemData.Add(TelemetryFeildNames.levelInGameNmbr.ToString(), "lvl" + (LevelManager.instance.GetGameLevelIndexFromName(LevelManager.instance.GetActiveLevelName()) + 1));
-		telemData.Add(TelemetryFeildNames.reward.ToString(), dictionary);
+		telemData.Add(TelemetryFeildNames.reward.ToString(), reward);
 		ProcessTelemetryEvent(TelemetryEvent.itemCollected, telemData);
 	}
 
@@ -552,15 +552,15 @@ public class TelemetryManager : MonoBehaviour
 	public void PostItemCollectibleCollected(string type)
 	{
 		telemData.Clear();
-		IDictionary<string, object> dictionary = new Dictionary<string, object>();
+		IDictionary<string, object> reward = new Dictionary<string, object>();
 		Product product = new Product();
 		product.AddItem(type, "Collectable", 1);
-		dictionary.Add("rewardName", "Collectable");
-		dictionary.Add("rewardProducts", product.AsDictionary());
+		reward.Add("rewardName", "Collectable");
+		reward.Add("rewardProducts", product.AsDictionary());
 		telemData.Add(TelemetryFeildNames.missionMenuIndex.ToString(), "lvlId" + LevelPageHelper.GetMenuIndexOfActiveLevel());
 		telemData.Add(TelemetryFeildNames.levelSceneName.ToString(), "scn" + LevelManager.instance.GetActiveLevelName());
 		telemData.Add(TelemetryFeildNames.levelInGameNmbr.ToString(), "lvl" + (LevelManager.instance.GetGameLevelIndexFromName(LevelManager.instance.GetActiveLevelName()) + 1));
-		telemData.Add(TelemetryFeildNames.reward.ToString(), dictionary);
+		telemData.Add(TelemetryFeildNames.reward.ToString(), reward);
 		ProcessTelemetryEvent(TelemetryEvent.itemCollected, telemData);
 	}
 }
