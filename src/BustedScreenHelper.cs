@@ -88,7 +88,7 @@ public class BustedScreenHelper : MonoBehaviour
         charSpawnLocation = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 1));
         charSpawnLocation.y = charSpawnLocation.y + charVerticalOffset;
         
-        bustedChar = (GameObject)Instantiate(CharManager.instance.GetPrefabForActiveChar(), charSpawnLocation, Quaternion.identity);
+        bustedChar = Instantiate(CharManager.instance.GetPrefabForActiveChar(), charSpawnLocation, Quaternion.identity);
 
         tempCharScale = bustedChar.transform.localScale;
         // Scales the prefab's own scale, e.g. a scale of 2 with factor 0.5 gives 1.

@@ -190,7 +190,7 @@ public class CameraSmoothLookAt : MonoBehaviour
 		objectsOfInterest.Clear();
 		// Rebuilds the interest list from every CameraObjectOfInterest in the scene, so objects
 		// spawned later are missed until the next reset or level start.
-		objectsOfInterest.AddRange(FindObjectsOfType<CameraObjectOfInterest>() as CameraObjectOfInterest[]);
+		objectsOfInterest.AddRange(FindObjectsOfType<CameraObjectOfInterest>());
 	}
 
 	public void SetNewScreenFilter(Vintage.InstragramFilter filter)
@@ -286,7 +286,7 @@ public class CameraSmoothLookAt : MonoBehaviour
 		_myTransform = transform;
 		interpMultiplier = 4.0f;
 		objectsOfInterest.Clear();
-		objectsOfInterest.AddRange(FindObjectsOfType<CameraObjectOfInterest>() as CameraObjectOfInterest[]);
+		objectsOfInterest.AddRange(FindObjectsOfType<CameraObjectOfInterest>());
 	}
 
 	//once the player has moved, the far camera offset is used whenever the player is inactive

@@ -12,7 +12,7 @@ public class CharManager : MonoBehaviour
 	public List<CharacterObject> characters;
 	[SortableArray]
 	public List<CharacterObject> safeEarlyCharacters;
-	private List<CharacterObject> unlockedChars = new List<CharacterObject>();
+	private List<CharacterObject> lockedChars = new List<CharacterObject>();
 	public static CharManager instance; 
 	public bool wantsToBuyHintPug = false;
 	public event OnNewCharSet OnNewCharSetEvent;
@@ -139,15 +139,15 @@ public class CharManager : MonoBehaviour
 	
 	public int GetTotalUnlockedChars()
 	{
-		int temp = 0;
+		int count = 0;
 		for(int i = 0; i < characters.Count; i++)
 		{
 			if(characters[i].IsUnlocked())
 			{
-				temp++;
+				count++;
 			}
 		}
-		return temp;
+		return count;
 	}
 
 	//NOTE return the prefab we want for when we are setting up the unit to play, this should match whatever the current most reset character requested was.
@@ -375,8 +375,8 @@ public class CharManager : MonoBehaviour
 		}
 
 		//first we need to see which chars are locked
-		int uniqueID = -1;
-		unlockedChars.Clear();
+		int randomIndex = -1;
+		lockedChars.Clear();
 		//now we need to randomly pick between the chars we haven't unlocked
 		if(!AreAllSafeEarlyCharsUnlocked())
 		{
@@ -386,7 +386,7 @@ public class CharManager : MonoBehaviour
 				{
 					if(IsCharSafeEarlyChar(characters[i].character))
 					{
-						unlockedChars.Add(characters[i]);
+						lockedChars.Add(characters[i]);
 					}
 				}
 			}
@@ -397,18 +397,18 @@ public class CharManager : MonoBehaviour
 			{
 				if(!IsCharUnlocked(characters[i].character) && characters[i].unlockCondition == CharUnlockCondition.None)
 				{
-					unlockedChars.Add(characters[i]);
+					lockedChars.Add(characters[i]);
 				}
 			}
 		}
 
-		if(unlockedChars.Count > 0)
+		if(lockedChars.Count > 0)
 		{
 			// The int overload of Random.Range excludes its max, so every index in the pool is
 			// equally likely.
-			uniqueID = UnityEngine.Random.Range(0, unlockedChars.Count);
-			UnlockSpecificChar(unlockedChars[uniqueID].character);
-			return unlockedChars[uniqueID];
+			randomIndex = UnityEngine.Random.Range(0, lockedChars.Count);
+			UnlockSpecificChar(lockedChars[randomIndex].character);
+			return lockedChars[randomIndex];
 		}
 		//using ugly defaults and errors should be avoided in larger projects, this is a pretty niche case though
 		else
@@ -417,8 +417,7 @@ public class CharManager : MonoBehaviour
 			Debug.Break();
 			// A blank instance is returned instead of null so callers that read fields do not
 			// throw. Debug.Break pauses only in the editor.
-			CharacterObject tempChar = ScriptableObject.CreateInstance("CharacterObject") as CharacterObject;
-			return tempChar;
+			return ScriptableObject.CreateInstance<CharacterObject>();
 		}
 	}
 	
@@ -582,8 +581,7 @@ public class CharManager : MonoBehaviour
 		}
 		
 		// A blank instance is returned when nothing qualifies, without logging.
-		CharacterObject tempChar = ScriptableObject.CreateInstance("CharacterObject") as CharacterObject;
-		return tempChar;
+		return ScriptableObject.CreateInstance<CharacterObject>();
 	}
 	
 	public CharacterObject UnlockEligableCharFromCollectibles()
@@ -603,8 +601,7 @@ public class CharManager : MonoBehaviour
 		}
 		Debug.LogError("GetCharUnlockedFromCollectibles Trying to return empy char!");
 		Debug.Break();
-		CharacterObject tempChar = ScriptableObject.CreateInstance("CharacterObject") as CharacterObject;
-		return tempChar;
+		return ScriptableObject.CreateInstance<CharacterObject>();
 	}
 	
 	public CharacterObject UnlockEligableCharFromThreeStars()
@@ -638,8 +635,7 @@ public class CharManager : MonoBehaviour
 		
 		Debug.LogError("UnlockEligableCharFromThreeStars Trying to return empy char!");
 		Debug.Break();
-		CharacterObject tempChar = ScriptableObject.CreateInstance("CharacterObject") as CharacterObject;
-		return tempChar;
+		return ScriptableObject.CreateInstance<CharacterObject>();
 	}
 	
 	public CharacterObject GetCharUnlockedWithCollectilbe(CollectibleType theCollectible)
@@ -654,7 +650,6 @@ public class CharManager : MonoBehaviour
 		}
 		Debug.LogError("GetCharUnlockedWithCollectilbe Can't find a char that unlocks with collectilbe " + theCollectible);
 		Debug.Break();
-		CharacterObject tempChar = ScriptableObject.CreateInstance("CharacterObject") as CharacterObject;
-		return tempChar;
+		return ScriptableObject.CreateInstance<CharacterObject>();
 	}
 }

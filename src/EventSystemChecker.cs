@@ -9,8 +9,7 @@ public class EventSystemChecker : MonoBehaviour {
 	void OnLevelWasLoaded()
 	{
 		// Check if EventSystem is present
-		bool check = (bool) FindObjectOfType<EventSystem>();
-		if (!check)
+		if (!FindObjectOfType<EventSystem>())
 		{
 			GameObject obj = new GameObject("EventSystem");
 			obj.AddComponent<EventSystem>();

@@ -9,9 +9,9 @@ public class HappyTapTapPug : MonoBehaviour
 
 	void ShakeTheCamera()
 	{
-		// Looks the shake component up by type name; the result is used without a null check.
-		PerlinShake components = Camera.main.GetComponent ("PerlinShake") as PerlinShake;
-		components.PlayShake();
+		// The result is used without a null check.
+		PerlinShake shake = Camera.main.GetComponent<PerlinShake> ();
+		shake.PlayShake();
 	}
 
 	void Update()

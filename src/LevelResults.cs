@@ -109,9 +109,6 @@ public class LevelResults : MonoBehaviour
 		EventSystem.current.SetSelectedGameObject(defaultSelectedButton);
         CameraSmoothLookAt.instance.SetLevelWonCamera();
 
-        // menuLastCall is never read below.
-        UiMenuElements menuLastCall = ActiveMenuManager.instance.GetLastMenuScreen();
-
         coinRewardFX.SetActive(false);
         coinRewardFXForFreeExtraCoins.SetActive(false);
         noAdsPromt.SetActive(false);

@@ -51,7 +51,7 @@ public class LevelStartAd : MonoBehaviour {
 			{
 				// Range(0f, 1f) is inclusive of 1, so a probability of 1 always shows and 0.75
 				// shows about three in four starts.
-				bool shouldDisplayLevelStartAd = (Random.Range(0f, 1f) <= SHOW_AD_PROBABILITY)? true:false;
+				bool shouldDisplayLevelStartAd = Random.Range(0f, 1f) <= SHOW_AD_PROBABILITY;
 
 				if(shouldDisplayLevelStartAd && !LevelPageHelper.IsActiveLevelFirstOnPage() && Control.instance.levelsStartedThisSession>=2){
 					

@@ -59,12 +59,12 @@ public class ReplayKitUiHelper : MonoBehaviour
     {
       string versions = SystemInfo.operatingSystem;
       string[] splitInfo = versions.Split(new char[] { ' ' });
-      versions = splitInfo[splitInfo.Length - 1].ToString().Trim();
+      versions = splitInfo[splitInfo.Length - 1].Trim();
       splitInfo = versions.Split(new char[] { '.' });
       float version = 0;
-      float.TryParse(splitInfo[0].ToString(), out version);
+      float.TryParse(splitInfo[0], out version);
 
-      Debug.Log("ReplayKit: iOS version string = " + versions.ToString());
+      Debug.Log("ReplayKit: iOS version string = " + versions);
       Debug.Log("ReplayKit: iOS version number= " + Mathf.FloorToInt(version));
 
       return Mathf.FloorToInt(version);

@@ -131,7 +131,7 @@ public class UnitManager : MonoBehaviour
 			Destroy(playerUnit);
 		}
 
-		playerUnit = (GameObject)Instantiate(playerUnitPrefab, BaseUnit.SnapToTile(position), rotation);
+		playerUnit = Instantiate(playerUnitPrefab, BaseUnit.SnapToTile(position), rotation);
 		playerUnit.name = playerUnitName;
 		ourPlayerUnit = playerUnit.GetComponent<PlayerUnit>();
 		ourPlayerUnit.PlaceAt(position, rotation);
